@@ -1,0 +1,19 @@
+using Dcl.Controller;
+
+namespace DRAVEVIO.Robotics.Processes.Arc
+{
+    using ITune = DRAVEVIO.Robotics.Controllers.Arc.ITune;
+
+    /// <summary>
+    /// Helper class pairing a tuning handle with its tuning variable.
+    /// </summary>
+    internal class TuningBundle
+    {
+        /// <summary>
+        /// Both fields are public and unvalidated; the caller fills them as a pair.
+        /// </summary>
+        public ITune handle;
+        public ITune.TuningVariable tuningInfo;
+    }
+
+}

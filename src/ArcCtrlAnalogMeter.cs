@@ -195,8 +195,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 _maxLevel = value;
                 // This uses _minLevel as it is at this moment, and MinLevel does not recompute it,
-                // so set MinLevel before MaxLevel. 0..200 gives 220.
-                _localMaxLevel = (_maxLevel - _minLevel) * 1.1;
+                // so set MinLevel before MaxLevel. The clamp lies 10 % of the span above the top:
+                // 0..200 gives 220, 100..400 gives 430.
+                _localMaxLevel = _minLevel + (_maxLevel - _minLevel) * 1.1;
                 UpdateBasicValues();
             }
         }

@@ -34,18 +34,17 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         /// Property that gets and sets whether the program blocking indicator
         /// is visible or not
         /// </summary>
-        /// <returns>True if the program blocking indicator can be seen</returns>
+        /// <returns>True if the program blocking indicator is hidden</returns>
         public bool HideBlockingIndicator
         {
             get
             {
-                return _dropDown.Visible;
+                return !_dropDown.Visible;
             }
             set
             {
-                // Despite the name, true makes the drop-down visible and false hides it, because
-                // the value goes straight to Visible.
-                _dropDown.Visible = value;
+                // True hides the drop-down and false shows it.
+                _dropDown.Visible = !value;
             }
         }
 

@@ -5,15 +5,10 @@ using System.Text;
 
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
-using DRAVEVIO.Robotics.Controllers.Discover;
-using DRAVEVIO.Robotics.Controllers.FileSystemDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Controllers.ConfigurationDomain;
-using DRAVEVIO.Robotics.Controllers.RuntimeDomain;
 using DRAVEVIO.Robotics.Controllers.MotionDomain;
-using DRAVEVIO.Robotics.Controllers.ProcessDomain;
 
-using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 using DRAVEVIO.Robotics.Tps;
 using DRAVEVIO.Robotics.Tps.Windows;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -21,10 +16,6 @@ using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Tps.Resources;
-using TpsCtrlPicButtonEx;
-using Dcl.Data;
-using Dcl.Base;
-using Dcl.Rapid;
 using DRAVEVIO.Robotics.Tps.Controls;
 using TpsLabel = DRAVEVIO.Robotics.Tps.Windows.Forms.TpsLabel;
 

@@ -5,15 +5,10 @@ using System.Text;
 
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
-using DRAVEVIO.Robotics.Controllers.Discover;
-using DRAVEVIO.Robotics.Controllers.FileSystemDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Controllers.ConfigurationDomain;
-using DRAVEVIO.Robotics.Controllers.RuntimeDomain;
 using DRAVEVIO.Robotics.Controllers.MotionDomain;
-using DRAVEVIO.Robotics.Controllers.ProcessDomain;
 
-using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 using DRAVEVIO.Robotics.Tps;
 using DRAVEVIO.Robotics.Tps.Windows;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -21,7 +16,6 @@ using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Tps.Resources;
-using TpsCtrlPicButtonEx;
 using DRAVEVIO.Robotics.Tps.Controls;
 
 namespace DRAVEVIO.Robotics.Processes.Arc
@@ -289,6 +283,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     // timer keep their state.
                     _arcDclWrapper.WriteSignal(_signalSensor, 1.0);
 					_timer.Enabled = true;
+					_picBoxSensor.Toggled = true;
 					lblSensorOnOff.Text = _tpsRm.GetString("OPT560_COMMON_TXT_ON");
 				}
 				catch (GeneralException)
@@ -305,6 +300,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     // Turning off also stops polling and puts the readouts back to "---".
                     _arcDclWrapper.WriteSignal(_signalSensor, 0.0);
 					_timer.Enabled = false;
+					_picBoxSensor.Toggled = false;
 					lblSensorOnOff.Text = _tpsRm.GetString("OPT560_COMMON_TXT_OFF");
 
 					lblYVal.Text = "---";
@@ -463,9 +459,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         _arcDclWrapper.WriteSignal(_signalSensorValues, 0.0);
 					}
 
-					// Y and gap are shown as read, rounded the same way as Z.
+					// Y is shown relative to its calibration offset like Z; gap is shown as read.
+					// Both are rounded the same way as Z.
 					this._yVal = _arcSystemData.GetSensorValueY();
-					this._dVal = this._yVal;
+					this._dVal = this._yVal - this._y_offset;
                     // Rounded to two decimals through decimal. decimal.Round rounds midpoints to
                     // even, so 2.345 shows 2.34 and 2.355 shows 2.36. ToString uses the current
                     // culture's decimal separator.

@@ -4,10 +4,8 @@ using System.Globalization;
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
-using DRAVEVIO.Robotics.Controllers.RobotWareDomain;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Dcl.Rapid;
-using DRAVEVIO.Robotics.Dcl.Controller;
 using DRAVEVIO.Robotics.Tps.Controls;
 using DRAVEVIO.Robotics.WinCore.TPAppFwkRuntime;
 

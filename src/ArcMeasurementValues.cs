@@ -11,9 +11,6 @@ using DRAVEVIO.Robotics.Dcl;
 
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using DRAVEVIO.Robotics.Tps.Windows.Controls.Base;
-using DRAVEVIO.Robotics.Controllers.Discover;
-using DRAVEVIO.Robotics.Controllers.UserDomain;
 
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
 
@@ -189,6 +186,22 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 this.MainPanel.Controls.Add(this._voltMeter);
             if (_ampMeter != null)
                 this.MainPanel.Controls.Add(this._ampMeter);        
+        }
+        /// <summary>
+        /// Subscribes the meters to the analog weld voltage and current inputs that are defined
+        /// </summary>
+        private void SetupAiSignalSubscriptions()
+        {
+            if (_voltDefined)
+            {
+                _signalVolt = _controller.IOSystem.GetSignal(_arcSystemData.SignalAIWeldVolt);
+                _signalVolt.Changed += new SignalChangedEventHandler(VoltageChanged);
+            }
+            if (_currDefined)
+            {
+                _signalCurr = _controller.IOSystem.GetSignal(_arcSystemData.SignalAIWeldCurr);
+                _signalCurr.Changed += new SignalChangedEventHandler(CurrentChanged);
+            }
         }
         /// <summary>
         /// Method that updates the voltmeter with the voltage value

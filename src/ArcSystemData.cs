@@ -2,7 +2,6 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 {
     using System;
     using DRAVEVIO.Robotics.Controllers;
-    using DRAVEVIO.Robotics.Controllers.Discovery;
     using DRAVEVIO.Robotics.Dcl;
     using DRAVEVIO.Robotics.Controllers.ConfigurationDomain;
     using DRAVEVIO.Robotics.Controllers.MotionDomain;
@@ -22,8 +21,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         private const string WIREFEED_FWD = "soAwManFeedFwd";
         private const string WIREFEED_REV = "soAwManFeedRev";
         private const string WIREFEED_STICKOUT = "soAwManFeed15mm";
-        private const string ANALOG_INPUT_VOLTAGE = "siAwWeldCurr";
-        private const string ANALOG_INPUT_CURRENT = "siAwWeldVolt";
+        private const string ANALOG_INPUT_VOLTAGE = "siAwWeldVolt";
+        private const string ANALOG_INPUT_CURRENT = "siAwWeldCurr";
         private const string SENSOR_ON_OFF = "soAwSensor";
         private const string SENSOR_VALUES = "soAwSensorValues";
 
@@ -1344,7 +1343,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             // The option lookup runs once per process and the answer is kept in static fields.
             if (!_arcSensorOptionChecked)
             {
-                using (DRAVEVIO.Robotics.Dcl.Controller controller = new DRAVEVIO.Robotics.Dcl.Controller())
+                using (DRAVEVIO.Robotics.Controllers.Controller controller = new DRAVEVIO.Robotics.Controllers.Controller())
                 {
                     _arcSensorOption = controller.IsOptionPresent("RWARSE");
                     _arcSensorOptionChecked = true;
@@ -1366,7 +1365,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             // builds the robot cache if needed.
             if (!_mrsArcOptionChecked) 
             {
-                using (DRAVEVIO.Robotics.Dcl.Controller controller = new DRAVEVIO.Robotics.Dcl.Controller())
+                using (DRAVEVIO.Robotics.Controllers.Controller controller = new DRAVEVIO.Robotics.Controllers.Controller())
                 {
                     _mrsOption = controller.IsOptionPresent("MRSIND");
                     _mrsOption |= controller.IsOptionPresent("MRSSYN");
@@ -1391,7 +1390,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 string value = "";
-                value = this._arcDclWrapper.ReadAwData("nActWeldSystem");
+                value = _arcDclWrapper.ReadAwData("nActWeldSystem");
                 system_no = Convert.ToInt32(value);
 
                 return (system_no);
@@ -1424,7 +1423,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 taskName = this.GetTaskName(weldingRobot);
                 index[0] = this.GetWeldingRobotIndex(taskName);
                 // nActWeldSys is indexed by the robot's nLoctaskID, which is 1-based.
-                bT = (Num)this._rdActWeldSys.ReadItem(index);
+                bT = (Num)_rdActWeldSys.ReadItem(index);
                 system_no = Convert.ToInt32(bT.ToString());
 
                 return (system_no);
@@ -1450,7 +1449,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 // The blocking inputs depend on the selected system, so they are subscribed again
                 // after the write.
-                this._arcDclWrapper.WriteAwData(systemNo.ToString(), "nActWeldSystem");
+                _arcDclWrapper.WriteAwData(systemNo.ToString(), "nActWeldSystem");
                 this.SubscribeToBlockingSignals();
             }
             catch (GeneralException e)
@@ -1473,7 +1472,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 string strTaskName = "";
-                strTaskName = this._arcDclWrapper.ReadAwData("ActiveWeldIRB");
+                strTaskName = _arcDclWrapper.ReadAwData("ActiveWeldIRB");
                 // The raw value goes through RemoveSituationMarks before it serves as a key into
                 // _mArcHT and _htUnits, both keyed by plain task names.
                 taskName = DataTextHelper.RemoveSituationMarks(strTaskName);
@@ -1502,7 +1501,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 // The value is written as a RAPID string literal, so the task name is wrapped in
                 // double quotes.
-                this._arcDclWrapper.WriteAwData("\"" + taskName + "\"", "ActiveWeldIRB");
+                _arcDclWrapper.WriteAwData("\"" + taskName + "\"", "ActiveWeldIRB");
                 // Each robot has its own blocking inputs, so they are subscribed again for the new
                 // task.
                 this.SubscribeToBlockingSignals();
@@ -2065,7 +2064,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
             if (signalName != "")
             {
-                this._arcDclWrapper.ReadSignal(signalName, out value);
+                _arcDclWrapper.ReadSignal(signalName, out value);
             }
 
             return (value > 0.0);
@@ -2146,7 +2145,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
             if (signalName != "")
             {
-                this._arcDclWrapper.ReadSignal(signalName, out value);
+                _arcDclWrapper.ReadSignal(signalName, out value);
             }
 
             return (value > 0.0);
@@ -2227,7 +2226,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
             if (signalName != "")
             {
-                this._arcDclWrapper.ReadSignal(signalName, out value);
+                _arcDclWrapper.ReadSignal(signalName, out value);
             }
 
             return (value > 0.0);
@@ -2532,7 +2531,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 string value = "";
                 // Read as text through the DCL wrapper and converted. The result is 0 if the
                 // handler returns after a failure.
-                value = this._arcDclWrapper.ReadAwData("SensValY");
+                value = _arcDclWrapper.ReadAwData("SensValY");
                 d = Convert.ToDouble(value);
                 return d;
             }
@@ -2553,7 +2552,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 string value = "";
-                value = this._arcDclWrapper.ReadAwData("SensValZ");
+                value = _arcDclWrapper.ReadAwData("SensValZ");
                 d = Convert.ToDouble(value);
                 return d;
             }
@@ -2574,7 +2573,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 string value = "";
-                value = this._arcDclWrapper.ReadAwData("SensValGap");
+                value = _arcDclWrapper.ReadAwData("SensValGap");
                 d = Convert.ToDouble(value);
                 return d;
             }
@@ -2595,7 +2594,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 string value = "";
-                value = this._arcDclWrapper.ReadAwData("SensJoint");
+                value = _arcDclWrapper.ReadAwData("SensJoint");
                 i = Convert.ToInt32(value);
                 return i;
             }
@@ -2615,7 +2614,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 // The joint number is written to SensJoint as plain text.
-                this._arcDclWrapper.WriteAwData(joint.ToString(), "SensJoint");
+                _arcDclWrapper.WriteAwData(joint.ToString(), "SensJoint");
             }
             catch (GeneralException e)
             {
@@ -3163,7 +3162,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 {
                     awTaskName = (string)_htWeldingRobotNames[mechunit.Name];
                 }
-                enabled = Convert.ToBoolean(this._arcDclWrapper.ReadAwData(awTaskName, "bFeedBwdEnabled"));
+                enabled = Convert.ToBoolean(_arcDclWrapper.ReadAwData(awTaskName, "bFeedBwdEnabled"));
             }
             catch (Exception e)
             {

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using Dcl.Exceptions;
-using Dcl.Configuration;
 
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Tps;

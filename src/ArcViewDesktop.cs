@@ -6,12 +6,9 @@ using System.Windows.Forms;
 using System.Resources;
 using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Dcl;
-using DRAVEVIO.Robotics.Dcl.Registry;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using DRAVEVIO.Robotics.Dcl.Controller;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Controllers;
-using DRAVEVIO.Robotics.Processes.Arc.Services;
 
 namespace DRAVEVIO.Robotics.Processes.Arc
 {

@@ -9,7 +9,6 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 	using DRAVEVIO.Robotics.Controllers;
 	using DRAVEVIO.Robotics.Controllers.RapidDomain;
 	using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
-	using DRAVEVIO.Robotics.Controllers.Discover;
 	using DRAVEVIO.Robotics.Dcl;
 	using DRAVEVIO.Robotics.Tps;
 	using DRAVEVIO.Robotics.Tps.Resources;
@@ -412,7 +411,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 			// The inherited tuning panels are taken out so that the information panel and the list
 			// views own this area.
 			_tpsTabPageWeldTuning.Controls.Remove( pnlWeldTuning );			// Removes from parent
-			this.Controls.Remove( pnlWeaveTuning );									// Removes from parent
+			_tpsTabPageWeaveTuning.Controls.Remove( pnlWeaveTuning );									// Removes from parent
 			
 			this.Text = _tpsRM.GetString( "OPT560_AWEXE_TXT_CAPTION" );
 			

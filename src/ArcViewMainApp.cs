@@ -14,14 +14,8 @@ using DRAVEVIO.Robotics.Tps.Controls;
 using DRAVEVIO.Robotics.Tps.Resources;
 
 using DRAVEVIO.Robotics.Taf.Base;
-using DRAVEVIO.Robotics.Taf.SysMod;
 
-using DRAVEVIO.Robotics.Taf.DataModel;
 using DRAVEVIO.Robotics.WinCore;
-using DRAVEVIO.Robotics.WinCore.TPAppFwk.Base;
-using DRAVEVIO.Robotics.WinCore.TPAppFwk.IFC;
-using DRAVEVIO.Robotics.WinCore.TPAppFwk.Hosting;
-using DRAVEVIO.Robotics.WinCore.TPAppFwk.SettingsStore;
 
 using DRAVEVIO.Robotics.Processes.Arc;
 
@@ -317,7 +311,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					}
 				}
 			}
-			catch(DRAVEVIO.Robotics.Controllers.GeneralException)
+			catch(GeneralException)
 			{
 			}
 		}
@@ -397,7 +391,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					BlockAll = getBlockAll;
 				}
 			}
-			catch(DRAVEVIO.Robotics.Controllers.GeneralException)
+			catch(GeneralException)
 			{
 			}
 		}
@@ -412,7 +406,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					WeldingRobot = _arcSystemData.ActiveWeldRobotName;
 				}
 			}
-			catch(DRAVEVIO.Robotics.Controllers.GeneralException)
+			catch(GeneralException)
 			{
 			}
 		}

@@ -10,7 +10,6 @@ using DRAVEVIO.Robotics.Tps;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Taf.Base;
-using DRAVEVIO.Robotics.Dcl.Exceptions;
 using DRAVEVIO.Robotics.Dcl;
 
 namespace DRAVEVIO.Robotics.Processes.Arc 

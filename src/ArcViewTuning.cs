@@ -1484,8 +1484,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		public override void WeldingRobotChangedByDropDown()
 		{
 			// The lists are rebuilt before the combos are reloaded, because loading a data set
-			// fills the views from those lists.
+			// fills the views from those lists. Every step was written when it was made, so the
+			// previous robot's data sets are marked not loaded and are not saved again.
 			AddAllVariablesToInternalLists();
+			_weldDataInitialized = false;
+			_weaveDataInitialized = false;
 			LoadComboBoxes();
 
 			base.WeldingRobotChangedByDropDown();

@@ -1,12 +1,8 @@
 using System;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Controllers;
-using DRAVEVIO.Robotics.Controllers.FileSystemDomain;
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
-using DRAVEVIO.Robotics.Controllers.RobotDomain;
-using DRAVEVIO.Robotics.Controllers.EventLogDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
-using DRAVEVIO.Robotics.Controllers.Discovery;
 using DRAVEVIO.Robotics.Controllers.ConfigurationDomain;
 using DRAVEVIO.Robotics;
 

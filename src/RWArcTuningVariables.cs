@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Text;
 using DRAVEVIO.Robotics.Controllers;
-using DRAVEVIO.Robotics.Controllers.EventLogDomain;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Dcl.Rapid;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;

@@ -1,9 +1,5 @@
-using Dcl.Controller;
-
 namespace DRAVEVIO.Robotics.Processes.Arc
 {
-    using ITune = DRAVEVIO.Robotics.Controllers.Arc.ITune;
-
     /// <summary>
     /// Helper class pairing a tuning handle with its tuning variable.
     /// </summary>

@@ -1,8 +1,6 @@
 using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
-using DRAVEVIO.Robotics.Controllers.RobotWareDomain;
-using DRAVEVIO.Robotics.Controllers.BaseDomain;
 using DRAVEVIO.Robotics.Dcl;
 using DRAVEVIO.Robotics.Tps;
 using System;
@@ -139,8 +137,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 // set or no table is cached yet.
                 if (_isDirty || _htMask == null)
                 {
-                    if (_parser == null)
-                        _parser = new Parser(_currScope, _activeArcSystem);
+                    if (_parser != null)
+                        _parser.Dispose();
+                    _parser = new Parser(_currScope, _activeArcSystem);
                     _eval = new Eval2Bool();
 
                     _htMask = new System.Collections.Hashtable();

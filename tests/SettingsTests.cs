@@ -1,0 +1,190 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DRAVEVIO.Robotics.Controllers;
+using DRAVEVIO.Robotics.Controllers.RapidDomain;
+using DRAVEVIO.Robotics.Processes.Arc;
+using DRAVEVIO.Robotics.Tps.Controls;
+using DRAVEVIO.Robotics.Tps.Windows.Forms;
+using Xunit;
+
+namespace TpsViewArc.Tests
+{
+    /// <summary>
+    /// The Settings view as the desktop opens it, against the shipped state: active robot T_ROB1
+    /// (robot index 1), arc system 1 (SI units) selected, arc system 2 in US units. Each test puts
+    /// back nActWeldSystem and the increment arrays.
+    /// </summary>
+    public class SettingsTests : IDisposable
+    {
+        private static readonly string[] Saved =
+        {
+            "nActWeldSystem", "iweldspeed_incr", "iwirefeed_incr", "idistance_incr",
+            "ivoltage_incr", "icontrol_incr", "icurrent_incr"
+        };
+
+        private readonly string[] _before;
+
+        public SettingsTests()
+        {
+            TestSetup.Init();
+            _before = Saved.Select(name => Read(name)).ToArray();
+        }
+
+        public void Dispose()
+        {
+            for (int i = 0; i < Saved.Length; i++)
+            {
+                using (Controller c = new Controller())
+                using (RapidData rd = c.Rapid.GetRapidData(Saved[i]))
+                {
+                    IRapidData d = rd.Value;
+                    d.FillFromString(_before[i]);
+                    rd.Value = d;
+                }
+            }
+        }
+
+        private static string Read(string name, params int[] item)
+        {
+            using (Controller c = new Controller())
+            using (RapidData rd = c.Rapid.GetRapidData(name))
+            {
+                return (item.Length == 0 ? rd.Value : rd.ReadItem(item)).ToString();
+            }
+        }
+
+        private static void Call(Control target, Type declaring, string method, object args)
+        {
+            declaring.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new[] { args });
+            PendantDesktop.Pump();
+        }
+
+        /// <summary>Taps Settings on the desktop and returns the view that opened.</summary>
+        private static ArcViewSettings OpenSettings(PendantDesktop pendant)
+        {
+            FieldInfo field = typeof(ArcViewMainApp).GetField("_picSettings", BindingFlags.Instance | BindingFlags.NonPublic);
+            Call((Control)field.GetValue(pendant.Main), typeof(Control), "OnClick", EventArgs.Empty);
+            return PendantDesktop.Find<ArcViewSettings>(pendant.Main).Single();
+        }
+
+        private static DRAVEVIO.Robotics.Tps.Windows.Forms.RadioButton SystemButton(ArcViewSettings view, int system)
+        {
+            return PendantDesktop.Find<DRAVEVIO.Robotics.Tps.Windows.Forms.RadioButton>(view).ElementAt(system - 1);
+        }
+
+        /// <summary>The value column of increment row 0..5 (speed, feed, distance, voltage, control, current).</summary>
+        private static string Row(ArcViewSettings view, int row)
+        {
+            return PendantDesktop.Find<DRAVEVIO.Robotics.Tps.Windows.Forms.ListView>(view).Single().Items[row].SubItems[1].Text;
+        }
+
+        /// <summary>Taps an increment row and types keys on the keypad that opens ("OK" included).</summary>
+        private static TpsCtrlNumPadWrapper Enter(ArcViewSettings view, int row, params string[] keys)
+        {
+            var list = PendantDesktop.Find<DRAVEVIO.Robotics.Tps.Windows.Forms.ListView>(view).Single();
+            Call(list, typeof(Control), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 20, 26 + 36 * row + 18, 0));
+            TpsCtrlNumPadWrapper pad = PendantDesktop.Find<TpsCtrlNumPadWrapper>(view).Single();
+            foreach (string key in keys)
+            {
+                PendantDesktop.Find<System.Windows.Forms.Button>(pad).Single(b => b.Text == key).PerformClick();
+                PendantDesktop.Pump();
+            }
+            return pad;
+        }
+
+        private static void TapOk(ArcViewSettings view)
+        {
+            CommandBar bar = PendantDesktop.Find<CommandBar>(view).Single();
+            PendantDesktop.Find<System.Windows.Forms.Button>(bar).Single(b => b.Text == "OK").PerformClick();
+            PendantDesktop.Pump();
+        }
+
+        private static double Num(string text)
+        {
+            return double.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void WireFeedIncrementOfTheUsSystemIsStoredInSiAndShownAgainInIpm()
+        {
+            using (var pendant = new PendantDesktop())
+            {
+                ArcViewSettings view = OpenSettings(pendant);
+                SystemButton(view, 2).Checked = true;
+                Enter(view, 1, "1", "0", "OK");
+                Assert.Equal("10  ipm", Row(view, 1));
+                TapOk(view);
+
+                Assert.Empty(PendantDesktop.Find<ArcViewSettings>(pendant.Main));
+                Assert.Equal(4.2333, Num(Read("iwirefeed_incr", 1, 2)), 3);
+                view = OpenSettings(pendant);
+                Assert.Equal("10  ipm", Row(view, 1));
+            }
+        }
+
+        [Fact]
+        public void OnlyChangedIncrementsAreWrittenAndTooLargeDistanceIsRefused()
+        {
+            using (var pendant = new PendantDesktop())
+            {
+                ArcViewSettings view = OpenSettings(pendant);
+                SystemButton(view, 2).Checked = true;
+                // 1 inch is above the keypad's maximum of 2.9 mm; the pad stays open, Cancel keeps the old value.
+                TpsCtrlNumPadWrapper pad = Enter(view, 2, "1", "OK");
+                Assert.True(pad.Visible);
+                Assert.Equal(2.9 / 25.4, pad.Max, 6);
+                pad.Controls.OfType<System.Windows.Forms.Button>().Single(b => b.Text == "Cancel").PerformClick();
+                Enter(view, 5, "7", "OK");
+                TapOk(view);
+
+                // Every other increment keeps its exact stored value (a round trip through
+                // ipm/inch would change speed and distance of system 2).
+                for (int i = 1; i < Saved.Length; i++)
+                {
+                    if (Saved[i] != "icurrent_incr")
+                    {
+                        Assert.Equal(_before[i], Read(Saved[i]));
+                    }
+                }
+                Assert.Equal(7, Num(Read("icurrent_incr", 1, 2)));
+                Assert.Equal(Num(_before[6].Trim('[', ']').Split(',')[0]), Num(Read("icurrent_incr", 1, 1)));
+            }
+        }
+
+        [Fact]
+        public void SelectedSystemIsWrittenAndWeldingSystemChangedRaised()
+        {
+            int raised = 0;
+            EventHandler count = delegate { raised++; };
+            ArcSystemData.WeldingSystemChanged += count;
+            try
+            {
+                using (var pendant = new PendantDesktop())
+                {
+                    ArcViewSettings view = OpenSettings(pendant);
+                    Assert.True(SystemButton(view, 1).Checked);
+                    SystemButton(view, 2).Checked = true;
+                    // The rows follow the picked system's units before anything is written.
+                    Assert.EndsWith("ipm", Row(view, 0));
+                    Assert.EndsWith("inch", Row(view, 2));
+                    Assert.Equal(0, raised);
+                    Assert.Equal("1", Read("nActWeldSystem"));
+
+                    TapOk(view);
+                    Assert.Equal("2", Read("nActWeldSystem"));
+                    Assert.True(raised > 0);
+                    view = OpenSettings(pendant);
+                    Assert.True(SystemButton(view, 2).Checked);
+                    Assert.False(SystemButton(view, 1).Checked);
+                }
+            }
+            finally
+            {
+                ArcSystemData.WeldingSystemChanged -= count;
+            }
+        }
+    }
+}

@@ -524,7 +524,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         {
                             lock (_xmlLock)
                             {
-                                _xml.SetTrackSystem(Convert.ToInt32(rdd.Value));
+                                _xml.SetTrackSystem(Convert.ToInt32(_valueFilled ? rdd.Value : GetValueByIndex(_globalIndex)));
                             }
                         }
 

@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
-using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Processes.Arc;
-using DRAVEVIO.Robotics.Taf.Base;
-using DRAVEVIO.Robotics.Tps.Resources;
 using Xunit;
 
 namespace TpsViewArc.Tests
@@ -28,14 +24,14 @@ namespace TpsViewArc.Tests
         public BlockingTests()
         {
             TestSetup.Init();
-            _saved = Arrays.Select(Read).ToArray();
+            _saved = Arrays.Select(name => Datum.Read(name)).ToArray();
         }
 
         public void Dispose()
         {
             for (int i = 0; i < Arrays.Length; i++)
             {
-                Write(Arrays[i], _saved[i]);
+                Datum.Write(_saved[i], Arrays[i]);
             }
         }
 
@@ -44,15 +40,15 @@ namespace TpsViewArc.Tests
         {
             using (var pendant = new PendantDesktop())
             {
-                ArcManualFunctionsBlocking view = OpenBlocking(pendant);
-                Tap(Toggle(view, "_picBoxWeldBlocked"));
-                Tap(Toggle(view, "_picBoxTrackBlocked"));
-                Press(view, view.ActionItem);
+                ArcManualFunctionsBlocking view = pendant.Open<ArcManualFunctionsBlocking>("_picBlocking");
+                PendantDesktop.Tap(Toggle(view, "_picBoxWeldBlocked"));
+                PendantDesktop.Tap(Toggle(view, "_picBoxTrackBlocked"));
+                PendantDesktop.Press(view, view.ActionItem);
 
-                Assert.Equal("[TRUE,FALSE,FALSE,FALSE]", Read("BlockWeldingInt"));
-                Assert.Equal("[TRUE,FALSE,FALSE,FALSE]", Read("BlockTrackingInt"));
-                Assert.Equal(None, Read("BlockWeavingInt"));
-                Assert.Equal(None, Read("BlockAllInt"));
+                Assert.Equal("[TRUE,FALSE,FALSE,FALSE]", Datum.Read("BlockWeldingInt"));
+                Assert.Equal("[TRUE,FALSE,FALSE,FALSE]", Datum.Read("BlockTrackingInt"));
+                Assert.Equal(None, Datum.Read("BlockWeavingInt"));
+                Assert.Equal(None, Datum.Read("BlockAllInt"));
                 Assert.Empty(PendantDesktop.Find<ArcManualFunctionsBlocking>(pendant.Main));
                 Assert.True(pendant.Main.BlockWelding && pendant.Main.BlockTracking);
                 Assert.False(pendant.Main.BlockWeaving || pendant.Main.BlockAll);
@@ -64,21 +60,21 @@ namespace TpsViewArc.Tests
         {
             using (var pendant = new PendantDesktop())
             {
-                ArcManualFunctionsBlocking view = OpenBlocking(pendant);
+                ArcManualFunctionsBlocking view = pendant.Open<ArcManualFunctionsBlocking>("_picBlocking");
                 Control weld = Toggle(view, "_picBoxWeldBlocked");
                 Control all = Toggle(view, "_picBoxAllBlocked");
-                Tap(weld);
-                Tap(all);
+                PendantDesktop.Tap(weld);
+                PendantDesktop.Tap(all);
                 Assert.All(Singles, name => Assert.False(Toggle(view, name).Enabled));
-                Assert.True(Toggled(weld) && Toggled(all));
-                Tap(all);
+                Assert.True(PendantDesktop.Toggled(weld) && PendantDesktop.Toggled(all));
+                PendantDesktop.Tap(all);
                 Assert.All(Singles, name => Assert.True(Toggle(view, name).Enabled));
-                Assert.True(Toggled(weld));
+                Assert.True(PendantDesktop.Toggled(weld));
 
-                Tap(all);
-                Press(view, view.CancelItem);
+                PendantDesktop.Tap(all);
+                PendantDesktop.Press(view, view.CancelItem);
                 Assert.Empty(PendantDesktop.Find<ArcManualFunctionsBlocking>(pendant.Main));
-                Assert.All(Arrays, name => Assert.Equal(None, Read(name)));
+                Assert.All(Arrays, name => Assert.Equal(None, Datum.Read(name)));
                 Assert.False(pendant.Main.BlockWelding || pendant.Main.BlockAll);
             }
         }
@@ -88,15 +84,15 @@ namespace TpsViewArc.Tests
         {
             using (var pendant = new PendantDesktop())
             {
-                ArcManualFunctionsBlocking view = OpenBlocking(pendant);
+                ArcManualFunctionsBlocking view = pendant.Open<ArcManualFunctionsBlocking>("_picBlocking");
                 PendantDesktop.Find<CheckBox>(view).Single().Checked = true;
-                Tap(Toggle(view, "_picBoxWeaveBlocked"));
-                Press(view, Field<object>(view, "_miApply"));
+                PendantDesktop.Tap(Toggle(view, "_picBoxWeaveBlocked"));
+                PendantDesktop.Press(view, Reflect.Field<object>(view, "_miApply"));
 
-                Assert.Equal("[TRUE,TRUE,FALSE,FALSE]", Read("BlockWeavingInt"));
-                Assert.Equal(None, Read("BlockWeldingInt"));
+                Assert.Equal("[TRUE,TRUE,FALSE,FALSE]", Datum.Read("BlockWeavingInt"));
+                Assert.Equal(None, Datum.Read("BlockWeldingInt"));
                 Assert.True(view.BlockWeaving);
-                Press(view, view.CancelItem);
+                PendantDesktop.Press(view, view.CancelItem);
             }
         }
 
@@ -113,11 +109,10 @@ namespace TpsViewArc.Tests
                     Assert.True(pendant.Main.BlockWelding);
                     Assert.False(pendant.Main.BlockWeaving);
 
-                    OpenBlocking(pendant);
-                    string notice = new TpsResourceManager("DRAVEVIO.Robotics.Processes.Arc.Resources.strings",
-                        TafAssembly.Load("FlexPendantArcTexts.dll")).GetString("OPT560_BLK_TXT_SYSSIGBLOCK");
+                    pendant.Open<ArcManualFunctionsBlocking>("_picBlocking");
+                    string notice = PendantDesktop.Text("OPT560_BLK_TXT_SYSSIGBLOCK");
                     Assert.Contains(notice, pendant.Texts());
-                    Assert.Equal(None, Read("BlockWeldingInt"));
+                    Assert.Equal(None, Datum.Read("BlockWeldingInt"));
                 }
                 finally
                 {
@@ -130,15 +125,15 @@ namespace TpsViewArc.Tests
         [Fact]
         public void AutoModeWithoutAutoinhibClearsTheIconsGreysTuningAndBlockingAndClosesBlocking()
         {
-            Write("BlockWeldingInt", "[TRUE,FALSE,FALSE,FALSE]");
+            Datum.Write("[TRUE,FALSE,FALSE,FALSE]", "BlockWeldingInt");
             using (var pendant = new PendantDesktop())
             using (var controller = new Controller())
             {
                 ArcViewMainApp main = pendant.Main;
-                Control tuning = Field<Control>(main, "_picTuning");
-                Control blocking = Field<Control>(main, "_picBlocking");
+                Control tuning = Reflect.Field<Control>(main, "_picTuning");
+                Control blocking = Reflect.Field<Control>(main, "_picBlocking");
                 Assert.True(main.BlockWelding);
-                OpenBlocking(pendant);
+                pendant.Open<ArcManualFunctionsBlocking>("_picBlocking");
                 try
                 {
                     controller.SetOperatingMode(ControllerOperatingMode.Auto);
@@ -155,60 +150,9 @@ namespace TpsViewArc.Tests
             }
         }
 
-        /// <summary>Taps the desktop's Blocking button (ArcDesktopClicked) and returns the view it opened.</summary>
-        private static ArcManualFunctionsBlocking OpenBlocking(PendantDesktop pendant)
-        {
-            Tap(Field<Control>(pendant.Main, "_picBlocking"));
-            PendantDesktop.Pump();
-            return PendantDesktop.Find<ArcManualFunctionsBlocking>(pendant.Main).Single();
-        }
-
-        /// <summary>Clicks the command-bar button that shows the menu item.</summary>
-        private static void Press(Control dialog, object menuItem)
-        {
-            PendantDesktop.Find<Button>(dialog).Single(b => b.Tag == menuItem).PerformClick();
-            PendantDesktop.Pump();
-        }
-
-        private static void Tap(Control control)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(control, new object[] { EventArgs.Empty });
-        }
-
         private static Control Toggle(ArcManualFunctionsBlocking view, string field)
         {
-            return Field<Control>(view, field);
-        }
-
-        private static bool Toggled(Control toggleButton)
-        {
-            return (bool)toggleButton.GetType().GetProperty("Toggled").GetValue(toggleButton);
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-        }
-
-        private static string Read(string name)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(name))
-            {
-                return rd.Value.ToString();
-            }
-        }
-
-        private static void Write(string name, string literal)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(name))
-            {
-                IRapidData d = rd.Value;
-                d.FillFromString(literal);
-                rd.Value = d;
-            }
+            return Reflect.Field<Control>(view, field);
         }
     }
 }

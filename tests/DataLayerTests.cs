@@ -22,35 +22,6 @@ namespace TpsViewArc.Tests
             TestSetup.Init();
         }
 
-        private static string Read(params string[] path)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(path))
-            {
-                return rd.Value.ToString();
-            }
-        }
-
-        private static string ReadItem(string name, params int[] indices)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(name))
-            {
-                return rd.ReadItem(indices).ToString();
-            }
-        }
-
-        private static void Write(string literal, params string[] path)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(path))
-            {
-                IRapidData d = rd.Value;
-                d.FillFromString(literal);
-                rd.Value = d;
-            }
-        }
-
         private static WeldData ParseWeldData(string literal)
         {
             WeldData wd = new WeldData();
@@ -73,8 +44,8 @@ namespace TpsViewArc.Tests
                     asd.SetBlockAll(rob2, true);
                     foreach (string name in arrays)
                     {
-                        Assert.Equal("TRUE", ReadItem(name, 2));
-                        Assert.Equal("FALSE", ReadItem(name, 1));
+                        Assert.Equal("TRUE", Datum.ReadItem(name, 2));
+                        Assert.Equal("FALSE", Datum.ReadItem(name, 1));
                     }
                     Assert.True(asd.GetBlockWelding(rob2));
                     Assert.True(asd.GetBlockWeaving(rob2));
@@ -111,14 +82,14 @@ namespace TpsViewArc.Tests
                 {
                     double old = incr.Get(2);
                     double otherSystem = incr.Get(1);
-                    string otherRobot = ReadItem(incr.Name, 2, 2);
+                    string otherRobot = Datum.ReadItem(incr.Name, 2, 2);
                     try
                     {
                         incr.Set(2, 3.25);
                         Assert.Equal(3.25, incr.Get(2));
-                        Assert.Equal("3.25", ReadItem(incr.Name, 1, 2));
+                        Assert.Equal("3.25", Datum.ReadItem(incr.Name, 1, 2));
                         Assert.Equal(otherSystem, incr.Get(1));
-                        Assert.Equal(otherRobot, ReadItem(incr.Name, 2, 2));
+                        Assert.Equal(otherRobot, Datum.ReadItem(incr.Name, 2, 2));
                     }
                     finally
                     {
@@ -141,8 +112,8 @@ namespace TpsViewArc.Tests
                 {
                     asd.SetSelectedSystem(2);
                     asd.SetActiveWeldTask("T_ROB2");
-                    Assert.Equal("2", Read("nActWeldSystem"));
-                    Assert.Equal("\"T_ROB2\"", Read("ActiveWeldIRB"));
+                    Assert.Equal("2", Datum.Read("nActWeldSystem"));
+                    Assert.Equal("\"T_ROB2\"", Datum.Read("ActiveWeldIRB"));
                     Assert.Equal(2, asd.GetSelectedSystem());
                     Assert.Equal("T_ROB2", asd.GetActiveWeldTask());
                     Assert.Equal("ROB_2", asd.GetActiveWeldingRobot().Name);
@@ -234,7 +205,7 @@ namespace TpsViewArc.Tests
         [Fact]
         public void WriteVariableWritesTheWholeWelddataWithSpeedInSI()
         {
-            string original = Read("T_ROB1", "wdSys2_1");
+            string original = Datum.Read("T_ROB1", "wdSys2_1");
             using (ArcSystemData asd = new ArcSystemData())
             {
                 asd.SetSelectedSystem(2);
@@ -250,7 +221,7 @@ namespace TpsViewArc.Tests
                     tuning.WriteVariable(speed);
 
                     WeldData before = ParseWeldData(original);
-                    WeldData written = ParseWeldData(Read("T_ROB1", "wdSys2_1"));
+                    WeldData written = ParseWeldData(Datum.Read("T_ROB1", "wdSys2_1"));
                     Assert.Equal(21.1667, written.WeldSpeed, 3);
                     Assert.Equal(10.0, written.OrgWeldSpeed, 2);
                     Assert.Equal(before.MainArc.ToString(), written.MainArc.ToString());
@@ -262,7 +233,7 @@ namespace TpsViewArc.Tests
                     {
                         tuning.Dispose();
                     }
-                    Write(original, "T_ROB1", "wdSys2_1");
+                    Datum.Write(original, "T_ROB1", "wdSys2_1");
                     asd.SetSelectedSystem(1);
                 }
             }
@@ -271,7 +242,7 @@ namespace TpsViewArc.Tests
         [Fact]
         public void NegativeWeldSpeedIsRefused()
         {
-            string original = Read("T_ROB1", "wd2");
+            string original = Datum.Read("T_ROB1", "wd2");
             ITune tuning = NewTuning("welddata", "wd2");
             try
             {
@@ -281,12 +252,12 @@ namespace TpsViewArc.Tests
                 speed.Value = -5;
                 tuning.WriteVariable(speed);
                 Assert.Equal(8.0, speed.Value);
-                Assert.Equal(8f, ParseWeldData(Read("T_ROB1", "wd2")).WeldSpeed);
+                Assert.Equal(8f, ParseWeldData(Datum.Read("T_ROB1", "wd2")).WeldSpeed);
             }
             finally
             {
                 tuning.Dispose();
-                Write(original, "T_ROB1", "wd2");
+                Datum.Write(original, "T_ROB1", "wd2");
             }
         }
 

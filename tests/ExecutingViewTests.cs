@@ -35,7 +35,7 @@ namespace TpsViewArc.Tests
                 Assert.True(view.Visible);
                 Tap(view, "Voltage");
                 Press(view, "cmdBarItemPlus");
-                Assert.Equal(WeldStepped, Read("InternalWeld_W"));
+                Assert.Equal(WeldStepped, Datum.Read("InternalWeld_W"));
             });
         }
 
@@ -44,19 +44,19 @@ namespace TpsViewArc.Tests
         {
             WhileWelding(view =>
             {
-                string written = Read("InternalWeld_W");
+                string written = Datum.Read("InternalWeld_W");
                 // The row is chosen before the block arrives, so + is still enabled.
                 Tap(view, "Voltage");
                 SetSignal("soAwBlockTuning", 1);
                 Press(view, "cmdBarItemPlus");
-                Assert.Equal(written, Read("InternalWeld_W"));
+                Assert.Equal(written, Datum.Read("InternalWeld_W"));
 
                 SetSignal("soAwNewArcData", 0);
                 SetSignal("soAwNewArcData", 1);
                 PendantDesktop.Pump();
                 Tap(view, "Voltage");
                 Press(view, "cmdBarItemPlus");
-                Assert.Equal(WeldStepped, Read("InternalWeld_W"));
+                Assert.Equal(WeldStepped, Datum.Read("InternalWeld_W"));
             });
         }
 
@@ -108,15 +108,15 @@ namespace TpsViewArc.Tests
         private static void WhileWelding(Action<ArcViewExecuting> steps)
         {
             string[] names = { "InternalWeld_R", "InternalWeld_W", "WeldTuningName" };
-            string[] saved = names.Select(Read).ToArray();
+            string[] saved = names.Select(name => Datum.Read(name)).ToArray();
             using (var pendant = new PendantDesktop())
             {
                 try
                 {
                     ArcViewExecuting view = PendantDesktop.Find<ArcViewExecuting>(pendant.Main).Single();
                     Robot.SetExecutionState("T_ROB1", ExecutionState.Running);
-                    Write("InternalWeld_R", WeldRead);
-                    Write("WeldTuningName", "\"wd1\"");
+                    Datum.Write(WeldRead, "InternalWeld_R");
+                    Datum.Write("\"wd1\"", "WeldTuningName");
                     SetSignal("soArcProcActive", 1);
                     SetSignal("soAwNewArcData", 1);
                     PendantDesktop.Pump();
@@ -131,7 +131,7 @@ namespace TpsViewArc.Tests
                     Robot.SetExecutionState("T_ROB1", ExecutionState.Stopped);
                     for (int i = 0; i < names.Length; i++)
                     {
-                        Write(names[i], saved[i]);
+                        Datum.Write(saved[i], names[i]);
                     }
                     PendantDesktop.Pump();
                 }
@@ -141,41 +141,17 @@ namespace TpsViewArc.Tests
         /// <summary>A tap on the weld list's row with that name.</summary>
         private static void Tap(ArcViewExecuting view, string row)
         {
-            TpsListView list = (TpsListView)Member(view, "_weldDataListView");
+            TpsListView list = Reflect.Field<TpsListView>(view, "_weldDataListView");
             Rectangle bounds = list.Items.Cast<TpsListViewItem>().Single(i => i.Text == row).Bounds;
-            typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list,
-                new object[] { new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0) });
+            PendantDesktop.Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0));
         }
 
         /// <summary>A tap on a command-bar item (ignored while it is disabled).</summary>
         private static void Press(ArcViewExecuting view, string item)
         {
-            TpsMenuItem menuItem = (TpsMenuItem)Member(view, item);
+            TpsMenuItem menuItem = Reflect.Field<TpsMenuItem>(view, item);
             typeof(TpsMenuItem).GetMethod("PerformClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menuItem, null);
             PendantDesktop.Pump();
-        }
-
-        private static object Member(ArcViewExecuting view, string field)
-        {
-            return typeof(ArcViewTuning).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
-        }
-
-        private static string Read(string name)
-        {
-            using (RapidData rd = Robot.Rapid.GetRapidData(name))
-            {
-                return rd.Value.ToString();
-            }
-        }
-
-        private static void Write(string name, string literal)
-        {
-            using (RapidData rd = Robot.Rapid.GetRapidData(name))
-            {
-                var d = rd.Value;
-                d.FillFromString(literal);
-                rd.Value = d;
-            }
         }
 
         private static void SetSignal(string name, double value)

@@ -45,25 +45,6 @@ namespace TpsViewArc.Tests
             return null;
         }
 
-        private static string Read(string task, string name)
-        {
-            using (RapidData rd = new RapidData(new RapidDataInfo(task, name)))
-            {
-                return rd.Value.ToString();
-            }
-        }
-
-        private static void Write(string literal, params string[] path)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(path))
-            {
-                IRapidData d = rd.Value;
-                d.FillFromString(literal);
-                rd.Value = d;
-            }
-        }
-
         /// <summary>What the editor lists: each visible leaf, depth first, as "name=display value unit".</summary>
         private static IEnumerable<string> VisibleLeaves(ArcMasking masking, RapidDataDefinition record)
         {
@@ -126,7 +107,7 @@ namespace TpsViewArc.Tests
         [Fact]
         public void TrackSystemSelectsTheTrackingGroup()
         {
-            string original = Read("T_ROB1", "tr1");
+            string original = Datum.Read("T_ROB1", "tr1");
             string[] arcTrack = { "track_type", "gain_y", "gain_z", "weld_penetration", "track_bias", "min_weave", "max_weave", "min_speed", "max_speed" };
             string[] optTrack = { "joint_no", "filter", "seamoffs_y", "seamoffs_z", "seamadapt_y", "seamadapt_z", "track_mode" };
             RapidDataInfo tr1 = new RapidDataInfo("T_ROB1", "tr1");
@@ -144,7 +125,7 @@ namespace TpsViewArc.Tests
                     foreach (var c in cases)
                     {
                         // The same datum again, as when the editor shows it after a change.
-                        Write("[" + c.System + original.Substring(2), "T_ROB1", "tr1");
+                        Datum.Write("[" + c.System + original.Substring(2), "T_ROB1", "tr1");
                         Assert.Equal(c.Value, masking.FilterValueString(tr1));
 
                         RapidDataDefinition trackdata = Definition("T_ROB1", "tr1");
@@ -155,7 +136,7 @@ namespace TpsViewArc.Tests
                 }
                 finally
                 {
-                    Write(original, "T_ROB1", "tr1");
+                    Datum.Write(original, "T_ROB1", "tr1");
                     masking.FilterDataItem(Find(Definition("T_ROB1", "tr1"), "track_system"));
                 }
             }

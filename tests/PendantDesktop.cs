@@ -2,9 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using DRAVEVIO.Robotics.Controllers;
+using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Processes.Arc;
 using DRAVEVIO.Robotics.Taf.Base;
+using DRAVEVIO.Robotics.Tps.Resources;
+using TpsListView = DRAVEVIO.Robotics.Tps.Windows.Forms.ListView;
+using TpsListViewItem = DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem;
 
 namespace TpsViewArc.Tests
 {
@@ -34,6 +40,15 @@ namespace TpsViewArc.Tests
         public ArcViewMainApp Main
         {
             get { return Find<ArcViewMainApp>(Desktop).Single(); }
+        }
+
+        /// <summary>Taps a desktop button (ArcDesktopClicked) and returns the view of exactly type T it opened.</summary>
+        public T Open<T>(string button) where T : Control
+        {
+            Tap(Reflect.Field<Control>(Main, button));
+            Pump();
+            // ArcViewExecuting, always there, is an ArcViewTuning too.
+            return Find<T>(Main).Single(v => v.GetType() == typeof(T));
         }
 
         /// <summary>Runs the queued window messages (BeginInvoke, paint).</summary>
@@ -67,11 +82,116 @@ namespace TpsViewArc.Tests
             return Find<Label>(Window).Where(l => l.Visible).Select(l => l.Text);
         }
 
+        /// <summary>A click on the control (its OnClick).</summary>
+        public static void Tap(Control control)
+        {
+            Raise(control, "OnClick", EventArgs.Empty);
+        }
+
+        /// <summary>Calls one of Control's On* event methods (OnClick, OnMouseDown, OnMouseUp) on the control.</summary>
+        public static void Raise(Control control, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+        }
+
+        /// <summary>Clicks the command-bar button that shows the menu item.</summary>
+        public static void Press(Control dialog, object menuItem)
+        {
+            Find<Button>(dialog).Single(b => b.Tag == menuItem).PerformClick();
+            Pump();
+        }
+
+        /// <summary>Taps the list row that shows the text (ItemActivate).</summary>
+        public static void TapRow(TpsListView list, string text)
+        {
+            int index = list.Items.Cast<TpsListViewItem>().ToList().FindIndex(i => i.Text == text);
+            Rectangle row = (Rectangle)typeof(TpsListView).GetMethod("GetItemBounds", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(list, new object[] { index });
+            Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, row.X + 10, row.Y + row.Height / 2, 0));
+            Pump();
+        }
+
+        /// <summary>Whether a toggle button is down.</summary>
+        public static bool Toggled(Control button)
+        {
+            return (bool)button.GetType().GetProperty("Toggled").GetValue(button);
+        }
+
+        /// <summary>The plug-in's text with that key, from FlexPendantArcTexts.dll.</summary>
+        public static string Text(string key)
+        {
+            return new TpsResourceManager("DRAVEVIO.Robotics.Processes.Arc.Resources.strings",
+                TafAssembly.Load("FlexPendantArcTexts.dll")).GetString(key);
+        }
+
+        /// <summary>Makes T_ROB1 the active welding robot again through the program's own SetActiveWeldTask.</summary>
+        public static void RestoreRobot()
+        {
+            using (ArcSystemData data = new ArcSystemData())
+            {
+                data.SetActiveWeldTask("T_ROB1");
+            }
+        }
+
         public void Dispose()
         {
             Window.Close();
             Window.Dispose();
             Pump();
+        }
+    }
+
+    /// <summary>RAPID data read and written through a new Controller (every Controller shares one state).</summary>
+    public static class Datum
+    {
+        /// <summary>The value of the datum at the path: {name}, {task, name}, ...</summary>
+        public static string Read(params string[] path)
+        {
+            using (Controller c = new Controller())
+            using (RapidData rd = c.Rapid.GetRapidData(path))
+            {
+                return rd.Value.ToString();
+            }
+        }
+
+        /// <summary>One item of an array datum.</summary>
+        public static string ReadItem(string name, params int[] indices)
+        {
+            using (Controller c = new Controller())
+            using (RapidData rd = c.Rapid.GetRapidData(name))
+            {
+                return rd.ReadItem(indices).ToString();
+            }
+        }
+
+        /// <summary>Writes a RAPID literal to the datum at the path.</summary>
+        public static void Write(string literal, params string[] path)
+        {
+            using (Controller c = new Controller())
+            using (RapidData rd = c.Rapid.GetRapidData(path))
+            {
+                IRapidData d = rd.Value;
+                d.FillFromString(literal);
+                rd.Value = d;
+            }
+        }
+    }
+
+    /// <summary>Reads the views' private members.</summary>
+    public static class Reflect
+    {
+        /// <summary>A non-public instance field that the owner's type or one of its base types declares.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    return (T)f.GetValue(owner);
+                }
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
         }
     }
 }

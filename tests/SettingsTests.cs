@@ -1,10 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
-using DRAVEVIO.Robotics.Controllers;
-using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Processes.Arc;
 using DRAVEVIO.Robotics.Tps.Controls;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -30,44 +27,15 @@ namespace TpsViewArc.Tests
         public SettingsTests()
         {
             TestSetup.Init();
-            _before = Saved.Select(name => Read(name)).ToArray();
+            _before = Saved.Select(name => Datum.Read(name)).ToArray();
         }
 
         public void Dispose()
         {
             for (int i = 0; i < Saved.Length; i++)
             {
-                using (Controller c = new Controller())
-                using (RapidData rd = c.Rapid.GetRapidData(Saved[i]))
-                {
-                    IRapidData d = rd.Value;
-                    d.FillFromString(_before[i]);
-                    rd.Value = d;
-                }
+                Datum.Write(_before[i], Saved[i]);
             }
-        }
-
-        private static string Read(string name, params int[] item)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(name))
-            {
-                return (item.Length == 0 ? rd.Value : rd.ReadItem(item)).ToString();
-            }
-        }
-
-        private static void Call(Control target, Type declaring, string method, object args)
-        {
-            declaring.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new[] { args });
-            PendantDesktop.Pump();
-        }
-
-        /// <summary>Taps Settings on the desktop and returns the view that opened.</summary>
-        private static ArcViewSettings OpenSettings(PendantDesktop pendant)
-        {
-            FieldInfo field = typeof(ArcViewMainApp).GetField("_picSettings", BindingFlags.Instance | BindingFlags.NonPublic);
-            Call((Control)field.GetValue(pendant.Main), typeof(Control), "OnClick", EventArgs.Empty);
-            return PendantDesktop.Find<ArcViewSettings>(pendant.Main).Single();
         }
 
         private static DRAVEVIO.Robotics.Tps.Windows.Forms.RadioButton SystemButton(ArcViewSettings view, int system)
@@ -85,7 +53,8 @@ namespace TpsViewArc.Tests
         private static TpsCtrlNumPadWrapper Enter(ArcViewSettings view, int row, params string[] keys)
         {
             var list = PendantDesktop.Find<DRAVEVIO.Robotics.Tps.Windows.Forms.ListView>(view).Single();
-            Call(list, typeof(Control), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 20, 26 + 36 * row + 18, 0));
+            PendantDesktop.Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 20, 26 + 36 * row + 18, 0));
+            PendantDesktop.Pump();
             TpsCtrlNumPadWrapper pad = PendantDesktop.Find<TpsCtrlNumPadWrapper>(view).Single();
             foreach (string key in keys)
             {
@@ -112,15 +81,15 @@ namespace TpsViewArc.Tests
         {
             using (var pendant = new PendantDesktop())
             {
-                ArcViewSettings view = OpenSettings(pendant);
+                ArcViewSettings view = pendant.Open<ArcViewSettings>("_picSettings");
                 SystemButton(view, 2).Checked = true;
                 Enter(view, 1, "1", "0", "OK");
                 Assert.Equal("10  ipm", Row(view, 1));
                 TapOk(view);
 
                 Assert.Empty(PendantDesktop.Find<ArcViewSettings>(pendant.Main));
-                Assert.Equal(4.2333, Num(Read("iwirefeed_incr", 1, 2)), 3);
-                view = OpenSettings(pendant);
+                Assert.Equal(4.2333, Num(Datum.ReadItem("iwirefeed_incr", 1, 2)), 3);
+                view = pendant.Open<ArcViewSettings>("_picSettings");
                 Assert.Equal("10  ipm", Row(view, 1));
             }
         }
@@ -130,7 +99,7 @@ namespace TpsViewArc.Tests
         {
             using (var pendant = new PendantDesktop())
             {
-                ArcViewSettings view = OpenSettings(pendant);
+                ArcViewSettings view = pendant.Open<ArcViewSettings>("_picSettings");
                 SystemButton(view, 2).Checked = true;
                 // 1 inch is above the keypad's maximum of 2.9 mm; the pad stays open, Cancel keeps the old value.
                 TpsCtrlNumPadWrapper pad = Enter(view, 2, "1", "OK");
@@ -146,11 +115,11 @@ namespace TpsViewArc.Tests
                 {
                     if (Saved[i] != "icurrent_incr")
                     {
-                        Assert.Equal(_before[i], Read(Saved[i]));
+                        Assert.Equal(_before[i], Datum.Read(Saved[i]));
                     }
                 }
-                Assert.Equal(7, Num(Read("icurrent_incr", 1, 2)));
-                Assert.Equal(Num(_before[6].Trim('[', ']').Split(',')[0]), Num(Read("icurrent_incr", 1, 1)));
+                Assert.Equal(7, Num(Datum.ReadItem("icurrent_incr", 1, 2)));
+                Assert.Equal(Num(_before[6].Trim('[', ']').Split(',')[0]), Num(Datum.ReadItem("icurrent_incr", 1, 1)));
             }
         }
 
@@ -164,19 +133,19 @@ namespace TpsViewArc.Tests
             {
                 using (var pendant = new PendantDesktop())
                 {
-                    ArcViewSettings view = OpenSettings(pendant);
+                    ArcViewSettings view = pendant.Open<ArcViewSettings>("_picSettings");
                     Assert.True(SystemButton(view, 1).Checked);
                     SystemButton(view, 2).Checked = true;
                     // The rows follow the picked system's units before anything is written.
                     Assert.EndsWith("ipm", Row(view, 0));
                     Assert.EndsWith("inch", Row(view, 2));
                     Assert.Equal(0, raised);
-                    Assert.Equal("1", Read("nActWeldSystem"));
+                    Assert.Equal("1", Datum.Read("nActWeldSystem"));
 
                     TapOk(view);
-                    Assert.Equal("2", Read("nActWeldSystem"));
+                    Assert.Equal("2", Datum.Read("nActWeldSystem"));
                     Assert.True(raised > 0);
-                    view = OpenSettings(pendant);
+                    view = pendant.Open<ArcViewSettings>("_picSettings");
                     Assert.True(SystemButton(view, 2).Checked);
                     Assert.False(SystemButton(view, 1).Checked);
                 }

@@ -1,9 +1,7 @@
 using System;
-using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Processes.Arc;
 using Xunit;
@@ -22,51 +20,51 @@ namespace TpsViewArc.Tests
         [Fact]
         public void PlusRevertAndWeaveWidthAreWrittenToTheDataAndOkReturnsToTheDesktop()
         {
-            string wd1 = Read("wd1");
-            string wv1 = Read("wv1");
+            string wd1 = Datum.Read("wd1");
+            string wv1 = Datum.Read("wv1");
             try
             {
                 using (var pendant = new PendantDesktop())
                 {
-                    ArcViewTuning tuning = OpenTuning(pendant);
+                    ArcViewTuning tuning = pendant.Open<ArcViewTuning>("_picTuning");
                     TapRow(tuning, "_weldDataListView", "Voltage");
                     Press(tuning, "cmdBarItemPlus");
                     // ivoltage_incr is 0.5: Tuning | Present | Origin.
                     Assert.Equal(new[] { "0.5", "20.5", "20" }, Row(tuning, "_weldDataListView", "Voltage"));
-                    Assert.Equal("[10,10,[0,0,20.5,10,0,200,0,0,0],[0,0,20,10,0,200,0,0,0]]", Read("wd1"));
+                    Assert.Equal("[10,10,[0,0,20.5,10,0,200,0,0,0],[0,0,20,10,0,200,0,0,0]]", Datum.Read("wd1"));
 
                     Press(tuning, "cmdBarItemRevert");
-                    Assert.Equal("[10,10,[0,0,20,10,0,200,0,0,0],[0,0,20,10,0,200,0,0,0]]", Read("wd1"));
+                    Assert.Equal("[10,10,[0,0,20,10,0,200,0,0,0],[0,0,20,10,0,200,0,0,0]]", Datum.Read("wd1"));
 
-                    Field<TabControl>(tuning, "_tabView").SelectedIndex = 1; // the Weave tuning tab
+                    Reflect.Field<TabControl>(tuning, "_tabView").SelectedIndex = 1; // the Weave tuning tab
                     TapRow(tuning, "_weaveDataListView", "Weave width");
                     Press(tuning, "cmdBarItemPlus");
-                    Assert.Equal("[0,0,2,4.5,0,0,0,0,0,0,0,0,4,0,0]", Read("wv1"));
+                    Assert.Equal("[0,0,2,4.5,0,0,0,0,0,0,0,0,4,0,0]", Datum.Read("wv1"));
 
                     Press(tuning, "cmdBarItemChangeRobot"); // the fifth button, OK
                     Assert.DoesNotContain(PendantDesktop.Find<ArcViewTuning>(pendant.Window), v => v.GetType() == typeof(ArcViewTuning));
                     Assert.True(pendant.Main.Visible);
-                    Assert.Equal("[0,0,2,4.5,0,0,0,0,0,0,0,0,4,0,0]", Read("wv1"));
+                    Assert.Equal("[0,0,2,4.5,0,0,0,0,0,0,0,0,4,0,0]", Datum.Read("wv1"));
                 }
             }
             finally
             {
-                Write("wd1", wd1);
-                Write("wv1", wv1);
+                Datum.Write(wd1, "wd1");
+                Datum.Write(wv1, "wv1");
             }
         }
 
         [Fact]
         public void SpeedAndWirefeedAreShownInUsUnitsAndWrittenInSI()
         {
-            string wdSys2_1 = Read("wdSys2_1");
-            Write("nActWeldSystem", "2");
+            string wdSys2_1 = Datum.Read("wdSys2_1");
+            Datum.Write("2", "nActWeldSystem");
             try
             {
                 using (var pendant = new PendantDesktop())
                 {
-                    ArcViewTuning tuning = OpenTuning(pendant);
-                    Assert.Equal("wdSys2_1", Field<Control>(tuning, "comboWeldData").Text);
+                    ArcViewTuning tuning = pendant.Open<ArcViewTuning>("_picTuning");
+                    Assert.Equal("wdSys2_1", Reflect.Field<Control>(tuning, "comboWeldData").Text);
                     // 10 mm/s = 23.62 ipm, 8 mm/s = 18.9 ipm; increments 1 and 2 mm/s = 2.36 and 4.72 ipm.
                     Assert.Equal(new[] { "0", "23.62", "23.62", "ipm" }, Row(tuning, "_weldDataListView", "Weld speed", 4));
                     Assert.Equal(new[] { "0", "18.9", "18.9", "ipm" }, Row(tuning, "_weldDataListView", "Wire feed", 4));
@@ -79,7 +77,7 @@ namespace TpsViewArc.Tests
                     Assert.Equal(new[] { "4.72", "23.62", "18.9" }, Row(tuning, "_weldDataListView", "Wire feed"));
 
                     WeldData written = new WeldData();
-                    written.FillFromString(Read("wdSys2_1"));
+                    written.FillFromString(Datum.Read("wdSys2_1"));
                     Assert.Equal(25.98 * 25.4 / 60, written.WeldSpeed, 3);
                     Assert.Equal(23.62 * 25.4 / 60, written.MainArc.WireFeed, 3);
                     Assert.Equal(180f, written.MainArc.Current);
@@ -87,30 +85,30 @@ namespace TpsViewArc.Tests
             }
             finally
             {
-                Write("nActWeldSystem", "1");
-                Write("wdSys2_1", wdSys2_1);
+                Datum.Write("1", "nActWeldSystem");
+                Datum.Write(wdSys2_1, "wdSys2_1");
             }
         }
 
         [Fact]
         public void StepBelowZeroWeldSpeedIsRefusedAndTheDatumKeepsItsSpeed()
         {
-            string wd1 = Read("wd1");
-            Write("wd1", "[0.5,0.5,[0,0,20,10,0,200,0,0,0],[0,0,20,10,0,200,0,0,0]]");
+            string wd1 = Datum.Read("wd1");
+            Datum.Write("[0.5,0.5,[0,0,20,10,0,200,0,0,0],[0,0,20,10,0,200,0,0,0]]", "wd1");
             try
             {
                 using (var pendant = new PendantDesktop())
                 {
-                    ArcViewTuning tuning = OpenTuning(pendant);
+                    ArcViewTuning tuning = pendant.Open<ArcViewTuning>("_picTuning");
                     TapRow(tuning, "_weldDataListView", "Weld speed");
                     Press(tuning, "cmdBarItemMinus");
                     Assert.Equal(new[] { "0", "0.5", "0.5" }, Row(tuning, "_weldDataListView", "Weld speed"));
-                    Assert.Equal("[0.5,0.5,[0,0,20,10,0,200,0,0,0],[0,0,20,10,0,200,0,0,0]]", Read("wd1"));
+                    Assert.Equal("[0.5,0.5,[0,0,20,10,0,200,0,0,0],[0,0,20,10,0,200,0,0,0]]", Datum.Read("wd1"));
                 }
             }
             finally
             {
-                Write("wd1", wd1);
+                Datum.Write(wd1, "wd1");
             }
         }
 
@@ -130,12 +128,12 @@ namespace TpsViewArc.Tests
                 dialog.Closed += delegate { closed = true; };
                 dialog.ShowMe(pendant.Main);
                 PendantDesktop.Pump();
-                Assert.False(Field<Control>(dialog, "_dropDown").Visible);
+                Assert.False(Reflect.Field<Control>(dialog, "_dropDown").Visible);
 
                 PendantDesktop.Find<Button>(dialog).Single(b => b.Text == "OK").PerformClick(); // nothing selected: ignored
                 Assert.False(closed);
                 TpsListView list = PendantDesktop.Find<TpsListView>(dialog).Single();
-                TapRow(list, "wd2");
+                PendantDesktop.TapRow(list, "wd2");
                 PendantDesktop.Find<Button>(dialog).Single(b => b.Text == "OK").PerformClick();
                 Assert.True(closed);
                 Assert.Equal(DialogResult.OK, dialogType.GetProperty("Result").GetValue(dialog));
@@ -144,81 +142,23 @@ namespace TpsViewArc.Tests
             }
         }
 
-        /// <summary>Taps the desktop's Tuning button (ArcDesktopClicked) and returns the view it opened.</summary>
-        private static ArcViewTuning OpenTuning(PendantDesktop pendant)
-        {
-            Call(Field<Control>(pendant.Main, "_picTuning"), "OnClick", EventArgs.Empty);
-            PendantDesktop.Pump();
-            // ArcViewExecuting, always there, is an ArcViewTuning too.
-            return PendantDesktop.Find<ArcViewTuning>(pendant.Main).Single(v => v.GetType() == typeof(ArcViewTuning));
-        }
-
         /// <summary>Taps the row that shows the text (ItemActivate).</summary>
         private static void TapRow(ArcViewTuning tuning, string list, string text)
         {
-            TapRow(Field<TpsListView>(tuning, list), text);
-        }
-
-        private static void TapRow(TpsListView list, string text)
-        {
-            int index = list.Items.Cast<TpsListViewItem>().ToList().FindIndex(i => i.Text == text);
-            Rectangle row = (Rectangle)typeof(TpsListView).GetMethod("GetItemBounds", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(list, new object[] { index });
-            Call(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, row.X + 10, row.Y + row.Height / 2, 0));
-            PendantDesktop.Pump();
+            PendantDesktop.TapRow(Reflect.Field<TpsListView>(tuning, list), text);
         }
 
         /// <summary>Clicks the command-bar button that shows the view's menu item.</summary>
         private static void Press(ArcViewTuning tuning, string menuItem)
         {
-            object item = Field<object>(tuning, menuItem);
-            PendantDesktop.Find<Button>(tuning).Single(b => b.Tag == item).PerformClick();
-            PendantDesktop.Pump();
+            PendantDesktop.Press(tuning, Reflect.Field<object>(tuning, menuItem));
         }
 
         /// <summary>The Tuning, Present and Origin columns (and Unit with count 4) of the named row.</summary>
         private static string[] Row(ArcViewTuning tuning, string list, string text, int count = 3)
         {
-            TpsListViewItem item = Field<TpsListView>(tuning, list).Items.Cast<TpsListViewItem>().Single(i => i.Text == text);
+            TpsListViewItem item = Reflect.Field<TpsListView>(tuning, list).Items.Cast<TpsListViewItem>().Single(i => i.Text == text);
             return Enumerable.Range(1, count).Select(c => item.SubItems[c].Text).ToArray();
-        }
-
-        private static void Call(Control control, string method, EventArgs e)
-        {
-            typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    return (T)f.GetValue(owner);
-                }
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
-        }
-
-        private static string Read(string name)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(name))
-            {
-                return rd.Value.ToString();
-            }
-        }
-
-        private static void Write(string name, string literal)
-        {
-            using (Controller c = new Controller())
-            using (RapidData rd = c.Rapid.GetRapidData(name))
-            {
-                IRapidData d = rd.Value;
-                d.FillFromString(literal);
-                rd.Value = d;
-            }
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the robot controller's SDK: the configuration database (domain/type/instance/attribute).
-using System;
 
 namespace DRAVEVIO.Robotics.Controllers.ConfigurationDomain
 {
@@ -15,10 +14,6 @@ namespace DRAVEVIO.Robotics.Controllers.ConfigurationDomain
         /// <summary>Reads {domain, type, instance, attribute}; a missing entry throws a GeneralException.</summary>
         public string Read(params string[] path)
         {
-            if (path == null || path.Length != 4)
-            {
-                throw new GeneralException("A configuration path has 4 parts: domain, type, instance, attribute");
-            }
             string value;
             lock (_state.Lock)
             {

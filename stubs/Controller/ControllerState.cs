@@ -32,7 +32,6 @@ namespace DRAVEVIO.Robotics.Controllers
         public bool SystemModule;
         public string Name;
         public string Type;
-        public string Storage;
         public int[] Dims;
         public object Value;
         public readonly List<RapidData> Handles = new List<RapidData>();
@@ -180,7 +179,6 @@ namespace DRAVEVIO.Robotics.Controllers
                     datum.SystemModule = m.GetAttribute("system") == "true";
                     datum.Name = Attr(d, "name");
                     datum.Type = Attr(d, "type");
-                    datum.Storage = d.HasAttribute("storage") ? d.GetAttribute("storage") : "PERS";
                     datum.Dims = new int[0];
                     if (d.HasAttribute("dims"))
                     {
@@ -236,16 +234,8 @@ namespace DRAVEVIO.Robotics.Controllers
         /// </summary>
         public StateDatum FindDatum(string[] path)
         {
-            if (path == null || path.Length == 0)
-            {
-                throw new GeneralException("Empty RAPID path");
-            }
             int first = path[0] == "RAPID" ? 1 : 0;
             int count = path.Length - first;
-            if (count < 1 || count > 3)
-            {
-                throw new GeneralException("Invalid RAPID path '" + string.Join("/", path) + "'");
-            }
             string task = count > 1 ? path[first] : null;
             string module = count > 2 ? path[first + 1] : null;
             string name = path[path.Length - 1];
@@ -254,10 +244,6 @@ namespace DRAVEVIO.Robotics.Controllers
             {
                 task = task.Substring(0, task.Length - 5);
                 systemOnly = true;
-            }
-            if (task != null)
-            {
-                FindTask(task);
             }
             foreach (StateDatum d in Data)
             {
@@ -273,7 +259,7 @@ namespace DRAVEVIO.Robotics.Controllers
         public StateSignal FindSignal(string name)
         {
             StateSignal s;
-            if (name == null || !Signals.TryGetValue(name, out s))
+            if (!Signals.TryGetValue(name, out s))
             {
                 throw new GeneralException("I/O signal '" + name + "' does not exist");
             }
@@ -284,9 +270,9 @@ namespace DRAVEVIO.Robotics.Controllers
 
         #region Values
 
-        public string Read(StateDatum d, int[] indices)
+        public string Read(StateDatum d)
         {
-            return Format(Item(d, indices));
+            return Format(d.Value);
         }
 
         /// <summary>The value object of a datum or item: Num, Bool, Pos, or a RapidValue for any other type.</summary>
@@ -317,17 +303,12 @@ namespace DRAVEVIO.Robotics.Controllers
         /// <summary>Writes a literal to a datum or, with indices, to one array item; returns the handles to notify.</summary>
         public RapidData[] Write(StateDatum d, int[] indices, string literal)
         {
-            if (Same(d.Storage, "CONST"))
-            {
-                throw new GeneralException("'" + d.Name + "' is a constant");
-            }
             if (indices == null)
             {
                 d.Value = Check(d.Type, d.Dims, 0, Parse(literal));
             }
             else
             {
-                Item(d, indices);
                 object node = d.Value;
                 for (int i = 0; i < indices.Length - 1; i++)
                 {
@@ -340,22 +321,13 @@ namespace DRAVEVIO.Robotics.Controllers
 
         private object Item(StateDatum d, int[] indices)
         {
-            if (indices == null)
-            {
-                return d.Value;
-            }
-            if (indices.Length != d.Dims.Length || d.Dims.Length == 0)
-            {
-                throw new GeneralException("'" + d.Name + "' has " + d.Dims.Length + " dimensions, not " + indices.Length);
-            }
             object node = d.Value;
-            for (int i = 0; i < indices.Length; i++)
+            if (indices != null)
             {
-                if (indices[i] < 1 || indices[i] > d.Dims[i])
+                foreach (int i in indices)
                 {
-                    throw new GeneralException("Index " + indices[i] + " out of range for '" + d.Name + "'");
+                    node = ((List<object>)node)[i - 1];
                 }
-                node = ((List<object>)node)[indices[i] - 1];
             }
             return node;
         }
@@ -364,7 +336,7 @@ namespace DRAVEVIO.Robotics.Controllers
         public static object Parse(string text)
         {
             int p = 0;
-            object node = ParseNode(text ?? "", ref p);
+            object node = ParseNode(text, ref p);
             SkipBlanks(text, ref p);
             if (p != text.Length)
             {

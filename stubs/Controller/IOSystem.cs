@@ -85,10 +85,6 @@ namespace DRAVEVIO.Robotics.Controllers.IOSystemDomain
                 Signal[] handles;
                 lock (_state.Lock)
                 {
-                    if (_signal.IsDigital && value != 0.0 && value != 1.0)
-                    {
-                        throw new GeneralException("Digital signal " + _signal.Name + " takes 0 or 1, not " + value);
-                    }
                     _signal.Value = value;
                     handles = _signal.Handles.ToArray();
                 }

@@ -39,13 +39,12 @@ namespace DRAVEVIO.Robotics.Controllers.RapidDomain
 
     public enum SymbolSearchMethod
     {
-        Block,
-        Scope
+        Block
     }
 
     /// <summary>
-    /// What a symbol search looks for. The stand-in's data are all global data of task modules, so only
-    /// SymbolType (VAR/PERS/CONST) narrows the result; the other settings are accepted as given.
+    /// What a symbol search looks for. The stand-in's data are all global persistents of task modules and
+    /// its only caller asks for every kind, so the settings are accepted as given.
     /// </summary>
     public class RapidSymbolSearchProperties
     {
@@ -63,13 +62,7 @@ namespace DRAVEVIO.Robotics.Controllers.RapidDomain
 
         public static RapidSymbolSearchProperties CreateDefault()
         {
-            RapidSymbolSearchProperties sp = new RapidSymbolSearchProperties();
-            sp.SearchMethod = SymbolSearchMethod.Block;
-            sp.SymbolType = SymbolTypes.Constant | SymbolTypes.Variable | SymbolTypes.PersistentVariable;
-            sp.GlobalRapidSymbol = true;
-            sp.LocalRapidSymbol = true;
-            sp.Recursive = true;
-            return sp;
+            return new RapidSymbolSearchProperties();
         }
     }
 
@@ -164,10 +157,8 @@ namespace DRAVEVIO.Robotics.Controllers.RapidDomain
             {
                 foreach (StateDatum d in _state.Data)
                 {
-                    SymbolTypes kind = ControllerState.Same(d.Storage, "CONST") ? SymbolTypes.Constant
-                        : ControllerState.Same(d.Storage, "VAR") ? SymbolTypes.Variable : SymbolTypes.PersistentVariable;
                     if (ControllerState.Same(d.Task, _task.Name) && ControllerState.Same(d.Type, dataType)
-                        && (string.IsNullOrEmpty(name) || ControllerState.Same(d.Name, name)) && (sp.SymbolType & kind) != 0)
+                        && (string.IsNullOrEmpty(name) || ControllerState.Same(d.Name, name)))
                     {
                         found.Add(new RapidSymbol(d));
                     }
@@ -265,7 +256,7 @@ namespace DRAVEVIO.Robotics.Controllers.RapidDomain
         {
             lock (_state.Lock)
             {
-                return _state.Read(_datum, null);
+                return _state.Read(_datum);
             }
         }
 

@@ -31,16 +31,10 @@ namespace DRAVEVIO.Robotics.Dcl
 
         private static void Log(string kind, object source, string method, Exception ex, string info)
         {
-            try
-            {
-                Console.Error.WriteLine("{0} {1}.{2}: {3}{4}", kind,
-                    DRAVEVIO.Robotics.Tps.Resources.ExceptionHandler.SourceName(source), method,
-                    ex == null ? "" : ex.GetType().Name + ": " + ex.Message,
-                    info == null ? "" : " (" + info + ")");
-            }
-            catch (Exception)
-            {
-            }
+            Console.Error.WriteLine("{0} {1}.{2}: {3}{4}", kind,
+                DRAVEVIO.Robotics.Tps.Resources.ExceptionHandler.SourceName(source), method,
+                ex == null ? "" : ex.GetType().Name + ": " + ex.Message,
+                info == null ? "" : " (" + info + ")");
         }
     }
 }

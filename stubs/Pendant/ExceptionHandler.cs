@@ -19,13 +19,13 @@ namespace DRAVEVIO.Robotics.Tps.Resources
             {
                 ExceptionDispatchInfo.Capture(ex).Throw();
             }
-            throw new GeneralException(ex == null ? SourceName(source) + "." + method : ex.Message, ex);
+            throw new GeneralException(ex.Message, ex);
         }
 
         /// <summary>Throws a GeneralException that carries the original exception.</summary>
         public static void GenerateException(object source, string method, Exception ex)
         {
-            throw new GeneralException(ex == null ? SourceName(source) + "." + method : ex.Message, ex);
+            throw new GeneralException(ex.Message, ex);
         }
 
         internal static string SourceName(object source)

@@ -43,12 +43,10 @@ namespace DRAVEVIO.Robotics.Taf.Base
     {
         public TacStartPanelInfoAttribute(string textId, string assemblyName, string typeFullName)
         {
-            TextId = textId;
             AssemblyName = assemblyName;
             TypeFullName = typeFullName;
         }
 
-        public string TextId { get; private set; }
         public string AssemblyName { get; private set; }
         public string TypeFullName { get; private set; }
         public string ItemTag { get; set; }

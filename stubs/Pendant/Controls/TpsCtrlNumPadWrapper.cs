@@ -104,34 +104,18 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         /// <summary>Types the key's character over the target's selection (or at its end).</summary>
         private void KeyClick(object sender, EventArgs e)
         {
-            string key = ((Control)sender).Text;
-            TextBoxBase box = Target as TextBoxBase;
-            if (box != null)
-            {
-                box.SelectedText = key;
-            }
-            else
-            {
-                Target.Text += key;
-            }
+            ((TextBoxBase)Target).SelectedText = ((Control)sender).Text;
             _status.Text = "";
         }
 
         private void BackspaceClick(object sender, EventArgs e)
         {
-            TextBoxBase box = Target as TextBoxBase;
-            if (box != null)
+            TextBoxBase box = (TextBoxBase)Target;
+            if (box.SelectionLength == 0 && box.SelectionStart > 0)
             {
-                if (box.SelectionLength == 0 && box.SelectionStart > 0)
-                {
-                    box.Select(box.SelectionStart - 1, 1);
-                }
-                box.SelectedText = "";
+                box.Select(box.SelectionStart - 1, 1);
             }
-            else if (Target.Text.Length > 0)
-            {
-                Target.Text = Target.Text.Substring(0, Target.Text.Length - 1);
-            }
+            box.SelectedText = "";
             _status.Text = "";
         }
 

@@ -1,5 +1,4 @@
 // Stand-in for the pendant's application framework: the picture push button and the group box.
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -79,12 +78,6 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             }
         }
 
-        protected override void OnTextChanged(EventArgs e)
-        {
-            base.OnTextChanged(e);
-            Invalidate();
-        }
-
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
@@ -92,11 +85,6 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             if (image != null)
             {
                 e.Graphics.DrawImage(image, (Width - image.Width) / 2, (Height - image.Height) / 2, image.Width, image.Height);
-            }
-            if (!string.IsNullOrEmpty(Text))
-            {
-                TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, ForeColor,
-                    TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
             }
         }
     }

@@ -97,7 +97,7 @@ namespace DRAVEVIO.Robotics.Dcl.Rapid
             ControllerState state = ControllerState.Instance;
             lock (state.Lock)
             {
-                return state.Read(rdi.Datum, null);
+                return state.Read(rdi.Datum);
             }
         }
 

@@ -1,19 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Processes.Arc;
 using Xunit;
 using TpsListView = DRAVEVIO.Robotics.Tps.Windows.Forms.ListView;
-using TpsListViewItem = DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem;
-using TpsMenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
 namespace TpsViewArc.Tests
 {
@@ -141,17 +136,13 @@ namespace TpsViewArc.Tests
         /// <summary>A tap on the weld list's row with that name.</summary>
         private static void Tap(ArcViewExecuting view, string row)
         {
-            TpsListView list = Reflect.Field<TpsListView>(view, "_weldDataListView");
-            Rectangle bounds = list.Items.Cast<TpsListViewItem>().Single(i => i.Text == row).Bounds;
-            PendantDesktop.Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0));
+            PendantDesktop.TapRow(Reflect.Field<TpsListView>(view, "_weldDataListView"), row);
         }
 
         /// <summary>A tap on a command-bar item (ignored while it is disabled).</summary>
         private static void Press(ArcViewExecuting view, string item)
         {
-            TpsMenuItem menuItem = Reflect.Field<TpsMenuItem>(view, item);
-            typeof(TpsMenuItem).GetMethod("PerformClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menuItem, null);
-            PendantDesktop.Pump();
+            PendantDesktop.Press(view, Reflect.Field<object>(view, item));
         }
 
         private static void SetSignal(string name, double value)

@@ -104,9 +104,7 @@ namespace TpsViewArc.Tests
         /// <summary>Taps the list row that shows the text (ItemActivate).</summary>
         public static void TapRow(TpsListView list, string text)
         {
-            int index = list.Items.Cast<TpsListViewItem>().ToList().FindIndex(i => i.Text == text);
-            Rectangle row = (Rectangle)typeof(TpsListView).GetMethod("GetItemBounds", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(list, new object[] { index });
+            Rectangle row = list.Items.Cast<TpsListViewItem>().Single(i => i.Text == text).Bounds;
             Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, row.X + 10, row.Y + row.Height / 2, 0));
             Pump();
         }

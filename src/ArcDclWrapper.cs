@@ -18,6 +18,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
         private static Controller _controller;
 		private static int _refCount = 0;
+		// Guards _refCount and _controller; the finalizer thread also disposes wrappers.
+		private static readonly object _refLock = new object();
 		private bool _disposed = false;
 
 		#endregion //Private Data
@@ -33,10 +35,13 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
 		public ArcDclWrapper()
 		{
-			_refCount++;
-			if (_controller == null)
+			lock (_refLock)
 			{
-				_controller = new Controller();
+				_refCount++;
+				if (_controller == null)
+				{
+					_controller = new Controller();
+				}
 			}
 
 		}
@@ -59,18 +64,21 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			{
 				// _disposed makes sure each instance decrements _refCount only once, whether
 				// disposal comes from Dispose or from the finalizer.
-				if (!_disposed)
+				lock (_refLock)
 				{
-					_refCount--;
-					if (_refCount <= 0)
+					if (!_disposed)
 					{
-						if (_controller != null)
+						_refCount--;
+						if (_refCount <= 0)
 						{
-							_controller.Dispose();
-							_controller = null;
+							if (_controller != null)
+							{
+								_controller.Dispose();
+								_controller = null;
+							}
 						}
+						_disposed = true;
 					}
-					_disposed = true;
 				}
 			}
 			catch (Exception ex)

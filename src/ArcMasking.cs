@@ -302,7 +302,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             // relation is checked.
             if (rdd.Name == "track_system")
             {
-                _xml.SetTrackSystem(Convert.ToInt32(rdd.Value));
+                lock (_xmlLock)
+                {
+                    _xml.SetTrackSystem(Convert.ToInt32(rdd.Value));
+                }
             }
             return CheckVariableRelation(rdd.Name);
         }
@@ -445,7 +448,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 // possible values are 
                 // [length_unit],[feed_unit],[velocity_unit]
                 string strUnit = "";
-                string unitType = _xml.GetUnit(name);
+                string unitType = "";
+                lock (_xmlLock)
+                {
+                    unitType = _xml.GetUnit(name);
+                }
 
                 // Get records for active arc system from dataset
                 Awsysunit awSysUnit = _arcSystemData.GetAwSysUnit(_activeArcSystem, _activeTask);
@@ -565,11 +572,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         }
                         else
                         {
-                            // A hidden record still advances the index by one per direct
-                            // component, so the leaves after it stay aligned.
+                            // A hidden record still advances the index by one per leaf, nested
+                            // records included, so the leaves after it stay aligned.
                             for (int i = 0; i <= rdd.Components.Length - 1; i++)
                             {
-                                _globalIndex++;
+                                _globalIndex += LeafCount(rdd.Components[i]);
                             }
                         }
                         break;
@@ -585,6 +592,24 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     "[ArcMasking.ArcMasking] Error: FastFilter failed with message '{0}'", ex.Message));
             }
             return string.Empty;
+        }
+
+        /// <summary>
+        /// Number of value leaves in a component: 1 for a value, the sum over its components for a
+        /// record.
+        /// </summary>
+        private int LeafCount(RapidDataDefinition rdd)
+        {
+            if (rdd.BaseDataType.SymbolType != SymbolType.Record)
+            {
+                return 1;
+            }
+            int count = 0;
+            foreach (RapidDataDefinition component in rdd.Components)
+            {
+                count += LeafCount(component);
+            }
+            return count;
         }
 
         /// <summary>

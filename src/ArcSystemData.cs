@@ -10,6 +10,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
     using DRAVEVIO.Robotics.Tps.Resources;
     using System.Collections;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Reflection;
 
     /// <summary>
@@ -401,10 +402,13 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         _diBlockWelding = null;
                         _diBlockWeaving = null;
                         _diBlockTracking = null;
+                        _rdAwFunc = null;
                         _rdIncrDistance = null;
                         _rdIncrVoltage = null;
                         _rdIncrWeldspeed = null;
                         _rdIncrWirefeed = null;
+                        _rdIncrControl = null;
+                        _rdIncrCurrent = null;
                         _rdBlockWelding = null;
                         _rdBlockWeaving = null;
                         _rdBlockTracking = null;
@@ -1559,7 +1563,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 index[0] = GetActiveWeldingRobotIndex();
                 index[1] = system;
                 weldSpeedIncr = (Num)_rdIncrWeldspeed.ReadItem(index);
-                d = Convert.ToDouble(weldSpeedIncr.ToString());
+                d = Convert.ToDouble(weldSpeedIncr.ToString(), CultureInfo.InvariantCulture);
 
                 return d;
             }
@@ -1614,7 +1618,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 index[0] = GetActiveWeldingRobotIndex();
                 index[1] = system;
                 wirefeedIncr = (Num)_rdIncrWirefeed.ReadItem(index);
-                d = Convert.ToDouble(wirefeedIncr.ToString());
+                d = Convert.ToDouble(wirefeedIncr.ToString(), CultureInfo.InvariantCulture);
 
                 return d;
             }
@@ -1669,7 +1673,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 index[0] = GetActiveWeldingRobotIndex();
                 index[1] = system;
                 distanceIncr = (Num)_rdIncrDistance.ReadItem(index);
-                d = Convert.ToDouble(distanceIncr.ToString());
+                d = Convert.ToDouble(distanceIncr.ToString(), CultureInfo.InvariantCulture);
 
                 return d;
             }
@@ -1723,7 +1727,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 index[0] = GetActiveWeldingRobotIndex();
                 index[1] = system;
                 voltageIncr = (Num)_rdIncrVoltage.ReadItem(index);
-                d = Convert.ToDouble(voltageIncr.ToString());
+                d = Convert.ToDouble(voltageIncr.ToString(), CultureInfo.InvariantCulture);
 
                 return d;
             }
@@ -1777,7 +1781,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 index[0] = GetActiveWeldingRobotIndex();
                 index[1] = system;
                 controlIncr = (Num)_rdIncrControl.ReadItem(index);
-                d = Convert.ToDouble(controlIncr.ToString());
+                d = Convert.ToDouble(controlIncr.ToString(), CultureInfo.InvariantCulture);
 
                 return d;
             }
@@ -1831,7 +1835,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 index[0] = GetActiveWeldingRobotIndex();
                 index[1] = system;
                 currentIncr = (Num)_rdIncrCurrent.ReadItem(index);
-                d = Convert.ToDouble(currentIncr.ToString());
+                d = Convert.ToDouble(currentIncr.ToString(), CultureInfo.InvariantCulture);
 
                 return d;
             }
@@ -2529,10 +2533,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 string value = "";
-                // Read as text through the DCL wrapper and converted. The result is 0 if the
-                // handler returns after a failure.
+                // Read as RAPID text through the DCL wrapper and converted with the invariant
+                // culture. The result is 0 if the handler returns after a failure.
                 value = _arcDclWrapper.ReadAwData("SensValY");
-                d = Convert.ToDouble(value);
+                d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 return d;
             }
             catch (GeneralException e)
@@ -2553,7 +2557,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 string value = "";
                 value = _arcDclWrapper.ReadAwData("SensValZ");
-                d = Convert.ToDouble(value);
+                d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 return d;
             }
             catch (GeneralException e)
@@ -2574,7 +2578,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 string value = "";
                 value = _arcDclWrapper.ReadAwData("SensValGap");
-                d = Convert.ToDouble(value);
+                d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 return d;
             }
             catch (GeneralException e)

@@ -67,11 +67,17 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         private double Eval(string StrExpress)
         {
             // Clears the error flag and reads the first token before parsing at the lowest
-            // precedence, 1.
+            // precedence, 1. A flagged error or a token left over means the expression is
+            // malformed.
             e_error = false;
             e_input = StrExpress;
             E_nxt();
-            return E_prs(1);
+            double v = E_prs(1);
+            if (e_error || e_tok != "")
+            {
+                throw new InvalidIdentifierException();
+            }
+            return v;
         }
 
 
@@ -171,7 +177,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 // math and bool operators and precedence values
                 // Note a lower .AND precedence is desired in this context 
                 // in order to better support flag [1]+[2]+[3]=3then()
-                // precedence: (^=11)  (*/=10)  [unary](-,not=6)  (+-=7)  (= > < <>= <= >==6)  (and=5)  (|| | xor=4)                
+                // precedence: (^=11)  (* / mod=10)  [unary](-,not=6)  (+-=7)  (= > < <>= <= >==6)  (and=5)  (or xor=4)  (eqv=3)  (imp=2)
 
                 // RAPID differs from Visual Basic 6 by having Relations of higher precedence
                 // than conditional operators
@@ -193,6 +199,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 {
                     E_nxt();
                     v = v / E_prs(11);
+                }
+                else if (p <= 10 & e_tok == "mod")
+                {
+                    E_nxt();
+                    v = v % E_prs(11);
                 }
                 else if (p <= 7 & e_tok == "+")
                 {
@@ -331,6 +342,52 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         v = 0;
                     }
                 }
+                else if (p <= 4 & e_tok == "xor")
+                {
+                    E_nxt();
+
+                    btmp = (Convert.ToBoolean(v) ^ Convert.ToBoolean(E_prs(5)));
+
+                    if (btmp)
+                    {
+                        v = -1;
+                    }
+                    else
+                    {
+                        v = 0;
+                    }
+                }
+                else if (p <= 3 & e_tok == "eqv")
+                {
+                    E_nxt();
+
+                    // eqv and imp bind loosest, as in Visual Basic: eqv below xor, imp below eqv.
+                    btmp = (Convert.ToBoolean(v) == Convert.ToBoolean(E_prs(4)));
+
+                    if (btmp)
+                    {
+                        v = -1;
+                    }
+                    else
+                    {
+                        v = 0;
+                    }
+                }
+                else if (p <= 2 & e_tok == "imp")
+                {
+                    E_nxt();
+
+                    btmp = (!Convert.ToBoolean(v) | Convert.ToBoolean(E_prs(3)));
+
+                    if (btmp)
+                    {
+                        v = -1;
+                    }
+                    else
+                    {
+                        v = 0;
+                    }
+                }
                 else
                     break;
             }
@@ -418,6 +475,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 						e_spelling += ch;
                         if (e_input == "")
                         {
+                            // ch is already in the spelling, so nothing is put back below.
+                            ch = "";
                             break;
                         }
 						ch = e_input.Substring(0, 1);
@@ -441,6 +500,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 						e_spelling += ch;
                         if (e_input=="")
                         {
+                            ch = "";
                             break;
                         }
 						ch = e_input.Substring(0, 1).ToLower();

@@ -40,6 +40,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		/// <returns>True if the helper class init was succesfull</returns>
 		public bool Init()
 		{
+			XmlTextReader _xmlReader = null;
 			try
 			{
 				// Init must run before GetITuneHandles; without it that method finds no list and
@@ -47,7 +48,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				_tuningAssemblies = new ArrayList();
 				_xmlDoc = new XmlDocument();
 				// read in the ITune xml file
-				XmlTextReader _xmlReader = 	new XmlTextReader(GetXmlFileDirectory() + "ITune.xml");
+				_xmlReader = 	new XmlTextReader(GetXmlFileDirectory() + "ITune.xml");
 				// With no resolver, external DTDs and entities are not fetched while loading.
 				_xmlReader.XmlResolver = null;
 				// Any failure here, a missing file included, makes Init return false.
@@ -66,6 +67,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			catch(Exception ex1)
 			{
 				ex1 = null;
+				// The file is closed here too when it could not be read.
+				if (_xmlReader != null)
+				{
+					_xmlReader.Close();
+				}
 				return false;
 			}
 		}

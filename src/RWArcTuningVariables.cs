@@ -812,8 +812,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			{
 				if (_htVariables.ContainsKey("weld_control"))
 				{
-					((ITune.TuningVariable)_htVariables["weld_control"]).Value = (double)Math.Round((decimal)_arcSystemData.ConvertFromSI(Convert.ToDouble(_weldData.MainArc.Control), conversionUnit), 2);
-					((ITune.TuningVariable)_htVariables["weld_control"]).OriginalValue = (double)Math.Round((decimal)_arcSystemData.ConvertFromSI(Convert.ToDouble(_weldData.OrgArc.Control), conversionUnit), 2);
+					((ITune.TuningVariable)_htVariables["weld_control"]).Value = Convert.ToDouble(_weldData.MainArc.Control);
+					((ITune.TuningVariable)_htVariables["weld_control"]).OriginalValue = Convert.ToDouble(_weldData.OrgArc.Control);
 				}
 			}
 			if (_displayCurrent)
@@ -845,8 +845,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			{
 				if (_htVariables.ContainsKey("weld_control2"))
 				{
-					((ITune.TuningVariable)_htVariables["weld_control2"]).Value = (double)Math.Round((decimal)_arcSystemData.ConvertFromSI(Convert.ToDouble(_weldData.MainArc.Control2), conversionUnit), 2);
-					((ITune.TuningVariable)_htVariables["weld_control2"]).OriginalValue = (double)Math.Round((decimal)_arcSystemData.ConvertFromSI(Convert.ToDouble(_weldData.OrgArc.Control2), conversionUnit), 2);
+					((ITune.TuningVariable)_htVariables["weld_control2"]).Value = Convert.ToDouble(_weldData.MainArc.Control2);
+					((ITune.TuningVariable)_htVariables["weld_control2"]).OriginalValue = Convert.ToDouble(_weldData.OrgArc.Control2);
 				}
 			}
 		}

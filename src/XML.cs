@@ -151,8 +151,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     ReplaceAndEvaluate();
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                ExceptionHelp.HandleException(this, "UpdateMaskingRules", ex);
             }
         }
 
@@ -206,7 +207,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             }
             finally
             {
-                reader.Close();
+                // The reader stays null when the rules file cannot be opened.
+                if (reader != null)
+                    reader.Close();
             }
         }
 
@@ -287,7 +290,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 return string.Empty;
             }
 
-            return (string)_htUnits[varName];
+            // An element without a unit attribute was stored as null.
+            return (string)_htUnits[varName] ?? string.Empty;
         }
 
 

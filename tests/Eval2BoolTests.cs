@@ -22,6 +22,10 @@ namespace TpsViewArc.Tests
         [InlineData("0.5<1", true)]
         [InlineData("2<=2 and 3>=4", false)]
         [InlineData("(0=1) or (2=2)", true)]
+        [InlineData("TRUE xor TRUE", false)]
+        [InlineData("TRUE eqv FALSE", false)]
+        [InlineData("FALSE imp FALSE", true)]
+        [InlineData("7 mod 4=3", true)]
         public void EvaluatesLogicAndRelations(string expression, bool expected)
         {
             Assert.Equal(expected, Eval(expression));
@@ -57,11 +61,14 @@ namespace TpsViewArc.Tests
             Assert.Throws<InvalidIdentifierException>(() => Eval("uses_voltage=1"));
         }
 
-        [Fact]
-        public void AnUnknownFunctionCallEvaluatesToFalse()
+        [Theory]
+        // Only abs and sqr are known.
+        [InlineData("foo(1)=0")]
+        [InlineData("1=")]
+        [InlineData("1=1 2")]
+        public void ThrowsInvalidIdentifierOnAMalformedExpression(string expression)
         {
-            // Only abs and sqr are known; another name with parentheses ends the parse with 0.
-            Assert.False(Eval("foo(1)=0"));
+            Assert.Throws<InvalidIdentifierException>(() => Eval(expression));
         }
 
         [Fact]

@@ -140,8 +140,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 _backgroundImage = null;
             }
             // The buffer always matches the control size. The old bitmap is disposed first so its
-            // GDI memory is freed before the new one is made.
-            _backgroundImage = new Bitmap(Width, Height);
+            // GDI memory is freed before the new one is made. A control without area gets none.
+            if (Width > 0 && Height > 0)
+            {
+                _backgroundImage = new Bitmap(Width, Height);
+            }
             UpdateBasicValues();
         }
 

@@ -314,35 +314,36 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
 		/// <summary>
 		/// Returns the stored increment of the active row for the active system, formatted with the
-		/// current culture.
+		/// same en-US rules that numpad_OkClick parses with.
 		/// </summary>
 		private string GetIncrValue()
 		{
 			string val = "";
+			NumberFormatInfo numberFormatInfo = new CultureInfo("en-US", false).NumberFormat;
 			switch((IncrItem)_active_listViewItem.Tag)
 			{
 				case IncrItem.WeldSpeed:
 					double temp = _incrWeldspeed[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString();
+					val = temp.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Wirefeed:
 					temp = _incrWirefeed[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString();
+					val = temp.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Distance:
 					temp = _incrDistance[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString();
+					val = temp.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Voltage:
 					temp = _incrVoltage[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString();
+					val = temp.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Control:
 					temp = _incrControl[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString();
+					val = temp.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Current:
-					val = _incrCurrent[_tmpSystemNo-1].IncrValue.ToString();
+					val = _incrCurrent[_tmpSystemNo-1].IncrValue.ToString(numberFormatInfo);
 					break;
 			}
 			return val;
@@ -470,7 +471,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			}
 			catch(GeneralException)
 			{
-				GTPUMessageBox.Show(Parent.Parent, null,
+				// The constructor refreshes before the control is hosted; the box then has no owner.
+				GTPUMessageBox.Show(Parent != null ? Parent.Parent : null, null,
 									_tpsRm.GetString("OPT560_AWMAN_TXT_ERR_READINCRVAR"),
 									_tpsRm.GetString("OPT560_AWDSK_TXT_PICINCR"),
 									System.Windows.Forms.MessageBoxIcon.Hand, System.Windows.Forms.MessageBoxButtons.OK);

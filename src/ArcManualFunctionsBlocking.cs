@@ -553,10 +553,6 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     _lblAll.ForeColor = Color.Red;
 
                     DisableOnBlockAll();
-                    // When All is blocked the per-process labels keep their previous text, because
-                    // the early return skips the welding, weaving and tracking label updates
-                    // below.
-                    return;
                 }
                 else // Show as active
                 {

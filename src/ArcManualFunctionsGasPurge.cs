@@ -153,7 +153,17 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		/// </summary>
 		private void PurgeGasOff(object sender, EventArgs e)
 		{
-            _arcDclWrapper.WriteSignal(_signalDoGas, 0.0);
+			try
+			{
+				_arcDclWrapper.WriteSignal(_signalDoGas, 0.0);
+			}
+			catch (GeneralException exc)
+			{
+				// The gas may still flow, so the operator is told which signal could not be reset.
+				GTPUMessageBox.Show(Parent.Parent, null	, string.Format(_tpsRm.GetString("OPT560_AWMAN_TXT_GASERROR"), _signalDoGas)
+					, _tpsRm.GetString("OPT560_COMMON_TXT_WARNING")	, MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
+				ExceptionHandler.HandleException(this, "PurgeGasOff", exc);
+			}
 		}
 
 

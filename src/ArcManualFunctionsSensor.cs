@@ -323,12 +323,13 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         {
             using (Controller c = new Controller())
             {
-                RapidData manualSensorFunc = c.Rapid.GetRapidData("b_HideManualSensorFunc");
+                RapidData manualSensorFunc = null;
 
-                // A flag that cannot be converted leaves the group visible. Convert.ToBoolean
-                // accepts "TRUE" or "FALSE" in any letter case.
+                // A flag that is not declared or cannot be converted leaves the group visible.
+                // Convert.ToBoolean accepts "TRUE" or "FALSE" in any letter case.
                 try
                 {
+                    manualSensorFunc = c.Rapid.GetRapidData("b_HideManualSensorFunc");
                     // Hide the sensor interface if the RAPID flag is true
                     bool b = System.Convert.ToBoolean(manualSensorFunc.Value.ToString());
                     if (b)
@@ -522,8 +523,12 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				lblZVal.Text = "---";
 				lblGapVal.Text = "---";
 			}
-			catch (GeneralException) 
-			{}
+			catch (GeneralException ex) 
+			{
+				// The sensor still tracks the previous joint, so the controller's reason is shown.
+				GTPUMessageBox.Show(this.Parent.Parent, null, ex.Message
+					, _tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
+			}
 		}
 
 		/// <summary>

@@ -241,8 +241,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		}
 
 		/// <summary>
-		/// Off writes ignore failures, so a signal that could not be set on press produces a single
-		/// warning, not two.
+		/// A failed off write sets the same flag as a failed press, so the Click handler that follows
+		/// gives one warning for either.
 		/// </summary>
 		private void FeedWireForwardOff(object sender, System.EventArgs e)
 		{
@@ -251,7 +251,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				_arcDclWrapper.WriteSignal(_signalDoWirefeedForward, 0);
 
 			} catch(GeneralException) 
-			{;}
+			{
+				_errorOnFeedFwd = true;
+			}
 		}
 
 		private void FeedWireBackwardOn(object sender, System.EventArgs e)
@@ -275,7 +277,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				_arcDclWrapper.WriteSignal(_signalDoWirefeedBackward, 0);
 
 			} catch(GeneralException) 
-			{;}
+			{
+				_errorOnFeedBwd = true;
+			}
 		}
 
         private void FeedWireStickoutOn(object sender, System.EventArgs e)
@@ -299,7 +303,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
             }
             catch (GeneralException)
-            { ;}
+            {
+                _errorOnFeedStickOut = true;
+            }
         }
 
         /// <summary>

@@ -849,7 +849,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 				_activeTask.ExecutionStateChanged += new ExecutionStateChangedEventHandler(_rapid_ExecutionChange);
 				_subscribing2ExecStateChange = true;
 			}
-			ShowOrHideTuning( _activeTask.ExecutionState );
+			if ( _activeTask != null ) {
+				ShowOrHideTuning( _activeTask.ExecutionState );
+			}
 		}
 
 		/// <summary>

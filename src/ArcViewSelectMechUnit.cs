@@ -55,8 +55,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 // by name while adding items.
                 string _currentWeldingRobot = _arcSystemData.ActiveWeldRobotName;
 
-                // Layout stays suspended until ResumeLayout; if a GeneralException escapes
-                // mid-loop, ResumeLayout is skipped.
+                // Layout stays suspended until ResumeLayout, which the catch below also calls.
                 _listView.SuspendLayout();
                 _listView.Items.Clear();
                 DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem listViewItem;
@@ -93,7 +92,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             }
             // A GeneralException has probably been thrown by readstatus - already handled elsewhere!
             catch (GeneralException)
-            {; }
+            {
+                _listView.ResumeLayout();
+            }
         }
 
         /// <summary> 

@@ -90,6 +90,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		private RapidSymbol[] _RDIC_welddata;
 		private RapidSymbol[] _RDIC_weavedata;
 
+		// The data sets that tuning writes, named in SaveAllVariables' error message. While
+		// executing, tuning is written to the internal data.
+		private string _weldDataName = "InternalWeld_W";
+		private string _weaveDataName = "InternalWeave_W";
+
 		private ArrayList	_activeWeldSubitems;
 		private ArrayList	_activeWeaveSubitems;
 		
@@ -475,8 +480,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				}
 				_weldDataListView.Invalidate();
 			}
-			catch (Exception)
-			{                
+			catch (Exception ex)
+			{
+				ExceptionHelp.HandleException(this, "FillListViewWithWeldData", ex);
 			}
         }
 
@@ -536,8 +542,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				}
 				_weaveDataListView.Invalidate();
 			}
-			catch (Exception)
-			{                
+			catch (Exception ex)
+			{
+				ExceptionHelp.HandleException(this, "FillListViewWithWeaveData", ex);
 			}
 		}
 		#endregion
@@ -815,7 +822,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			}
 			if (btnSelWeldData != null && pnlWeldTuning.Controls.Contains(btnSelWeldData))
 			{
-				pnlWeaveTuning.Controls.Remove(btnSelWeldData);
+				pnlWeldTuning.Controls.Remove(btnSelWeldData);
 				btnSelWeldData.Dispose();
 				btnSelWeldData = null;
 			}
@@ -1035,6 +1042,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				SaveAllVariables(ITune.TuningDomain.WeldTuning);
 			}
 			_rwArcTuningVars.NewWeldData(rdiWelddata);
+			_weldDataName = rdiWelddata.Name;
 			FillListViewWithWeldData();
 
 			// fromat output correctly
@@ -1068,6 +1076,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				SaveAllVariables(ITune.TuningDomain.WeaveTuning);
 			}
 			_rwArcTuningVars.NewWeaveData(rdiWeavedata);
+			_weaveDataName = rdiWeavedata.Name;
 			FillListViewWithWeaveData();
 
 			// fromat output correctly
@@ -1284,7 +1293,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					this, //owner
 					null, //messageevent
 					string.Format(_tpsRm.GetString("OPT560_AWDCL_TXT_ERR_WRITEVAR"), //text
-					_RDIC_welddata[comboWeldData.SelectedIndex].Name),
+					domain == ITune.TuningDomain.WeldTuning ? _weldDataName : _weaveDataName),
 					_tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), //title
 					System.Windows.Forms.MessageBoxIcon.Warning, //icon
 					System.Windows.Forms.MessageBoxButtons.OK //buttons
@@ -1384,6 +1393,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				// release wrapper on error
 				if(bSucceeded == false)
 				{
+					_iTuneHelper.Dispose();
 					_iTuneHelper = null;
 				}
 				else
@@ -1393,6 +1403,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					// release wrapper ifError in handle retrieval
 					if(_iTuneHandles == null)
 					{
+						_iTuneHelper.Dispose();
 						_iTuneHelper = null;
 						return;
 					}
@@ -1503,23 +1514,25 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		// listview item click event method
 		protected virtual void weldDataListView_ItemClick(object sender, EventArgs e)
 		{
+			// The general states come first, so the row's original-value status has the last word.
+			UpdateCmdbarEnabledStates();
 			if(_weldDataListView.SelectedItem != null)
 			{
 				ListViewItem activeItem = _weldDataListView.SelectedItem;
 				AdaptCmdBarToOriginalValueStatus(activeItem);
 			}
-			UpdateCmdbarEnabledStates();
 		}
 
 		// listview item click event method
 		protected virtual void weaveDataListView_ItemClick(object sender, EventArgs e)
 		{
+			// The general states come first, so the row's original-value status has the last word.
+			UpdateCmdbarEnabledStates();
 			if(_weaveDataListView.SelectedItem != null)
 			{
 				ListViewItem activeItem = _weaveDataListView.SelectedItem;
 				AdaptCmdBarToOriginalValueStatus(activeItem);
 			}
-			UpdateCmdbarEnabledStates();
 		}
 
 		// menu and command bar events
@@ -1611,6 +1624,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				// trigger new activation of frames, named the same way as in the
 				// selection lists, but without this would them be the old unchanged
 
+				// The executing view loads no data sets, so it has none to reload.
+				if(_executing)
+				{
+					return;
+				}
 				_iTafActivated = true;
 				switch(_tabView.SelectedIndex)
 				{
@@ -1618,11 +1636,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					{
 						if(_RDIC_welddata.Length > 20)
 						{
+							// The symbol stays in _RDIC_welddata, which disposes it on the next load.
 							RapidSymbol rdic = GetRapidSymbol(_RDIC_welddata, txtBoxWeldData.Text);
-							using(rdic)
-							{
-								NewWeldData(rdic);
-							}
+							NewWeldData(rdic);
 						}
 						else if(_RDIC_welddata.Length > 0)
 						{
@@ -1638,11 +1654,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					{
 						if(_RDIC_weavedata.Length > 20)
 						{
+							// The symbol stays in _RDIC_weavedata, which disposes it on the next load.
 							RapidSymbol rdic = GetRapidSymbol(_RDIC_weavedata, txtBoxWeaveData.Text);
-							using(rdic)
-							{
-								NewWeaveData(rdic);
-							}
+							NewWeaveData(rdic);
 						}
 						else if(_RDIC_weavedata.Length > 0)
 						{

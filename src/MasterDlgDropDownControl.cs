@@ -546,7 +546,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
 		private void UpdateNameAndBlocking()
 		{
-			// Any exception is swallowed, so the label and indicators keep their previous values.
+			// Any exception is traced, and the label and indicators keep their previous values.
 			try
 			{
 				WeldingRobot = _arcSystemData.ActiveWeldRobotName;
@@ -572,8 +572,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					BlockAll = bBlockWelding;
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				ExceptionHelp.TraceHandledSystemExceptions( this, "UpdateNameAndBlocking", ex );
 			}
 		}
 

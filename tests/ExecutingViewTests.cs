@@ -68,6 +68,13 @@ namespace TpsViewArc.Tests
                 SetSignal("siAwWeldCurr", 350);
                 Assert.Equal(22.5, volt.Value);
                 Assert.Equal(350, amp.Value);
+                // A layout that leaves a meter no area; the resize runs in the message loop.
+                Exception thrown = null;
+                System.Threading.ThreadExceptionEventHandler seen = (sender, e) => thrown = e.Exception;
+                System.Windows.Forms.Application.ThreadException += seen;
+                volt.Size = System.Drawing.Size.Empty;
+                System.Windows.Forms.Application.ThreadException -= seen;
+                Assert.Null(thrown);
             });
         }
 

@@ -1,10 +1,10 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using DRAVEVIO.Robotics;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
 using DRAVEVIO.Robotics.Processes.Arc;
@@ -34,6 +34,46 @@ namespace TpsViewArc.Tests
 
                 PendantDesktop.Press(view, view.CancelItem);
                 Assert.Empty(PendantDesktop.Find<ArcViewManualFunctions>(pendant.Main));
+            }
+        }
+
+        [Fact]
+        public void ARefusedReleaseWarnsNamingTheSignalThatMayStillBeOn()
+        {
+            using (var pendant = new PendantDesktop())
+            {
+                ArcViewManualFunctions view = pendant.Open<ArcViewManualFunctions>("_picManualFunctions");
+                object wirefeed = Reflect.Field<object>(view, "_arcWirefeed");
+                var buttons = new[]
+                {
+                    Tuple.Create(wirefeed, "_picBoxFeedFwd", "soAwManFeedFwd", "OPT560_AWMAN_TXT_FEEDERROR"),
+                    Tuple.Create(wirefeed, "_picBoxFeedBwd", "soAwManFeedRev", "OPT560_AWMAN_TXT_FEEDERROR"),
+                    Tuple.Create(wirefeed, "_picBoxFeedStickout", "soAwManFeed15mm", "OPT560_AWMAN_TXT_FEEDERROR"),
+                    Tuple.Create(Reflect.Field<object>(view, "_arcGas"), "_picBoxGas", "soAwManGasOn", "OPT560_AWMAN_TXT_GASERROR")
+                };
+                foreach (var b in buttons)
+                {
+                    Control button = Reflect.Field<Control>(b.Item1, b.Item2);
+                    PendantDesktop.Raise(button, "OnMouseDown", Left());
+                    using (Controller c = new Controller())
+                    using (Signal signal = c.IOSystem.GetSignal(b.Item3))
+                    {
+                        // The controller refuses the write of 0.
+                        signal.Changed += RefuseZero;
+                        Release(button);
+                    }
+                    Assert.Contains(string.Format(PendantDesktop.Text(b.Item4), b.Item3), pendant.Texts());
+                    PendantDesktop.Find<Button>(pendant.Window).Single(ok => ok.Text == "OK").PerformClick();
+                }
+                PendantDesktop.Press(view, view.CancelItem);
+            }
+        }
+
+        private static void RefuseZero(object sender, SignalChangedEventArgs e)
+        {
+            if (e.NewSignalState.Value == 0)
+            {
+                throw new GeneralException("write refused");
             }
         }
 
@@ -114,43 +154,24 @@ namespace TpsViewArc.Tests
         }
 
         /// <summary>
-        /// The process shares one controller state, so the view runs in an application domain of its
-        /// own whose controller reads the shipped state less soAwManFeedFwd (as ARC_CONTROLLER does for
-        /// the start program).
+        /// A state less soAwManFeedFwd and b_HideManualSensorFunc: the other buttons work and the
+        /// sensor group stays visible.
         /// </summary>
         [Fact]
         public void ForwardWithoutItsSignalWarnsNamingItOnReleaseAndTheRestWorks()
         {
-            string shipped = Path.Combine(Path.GetDirectoryName(typeof(Controller).Assembly.Location), "controller.xml");
-            XmlDocument state = new XmlDocument();
-            state.Load(shipped);
-            XmlNode fwd = state.SelectSingleNode("/controller/signal[@name='soAwManFeedFwd']");
-            fwd.ParentNode.RemoveChild(fwd);
-            string file = Path.Combine(Path.GetTempPath(), "arc-no-feedfwd-" + Guid.NewGuid().ToString("N") + ".xml");
-            state.Save(file);
-
-            string before = Environment.GetEnvironmentVariable("ARC_CONTROLLER");
-            AppDomain domain = null;
-            try
+            string[] seen = PendantDesktop.InOwnState(state =>
             {
-                Environment.SetEnvironmentVariable("ARC_CONTROLLER", file);
-                domain = AppDomain.CreateDomain("no-feedfwd", null, AppDomain.CurrentDomain.SetupInformation);
-                domain.DoCallBack(PressForwardThenBackward);
-                string[] seen = (string[])domain.GetData("seen");
-
-                string warning = string.Format(PendantDesktop.Text("OPT560_AWMAN_TXT_FEEDERROR"), "soAwManFeedFwd");
-                Assert.Equal(new[] { "pressed:False", "warning:True", "rev held:1", "rev released:0" }, seen.Take(4));
-                Assert.Contains(warning, seen);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("ARC_CONTROLLER", before);
-                if (domain != null)
+                foreach (string path in new[] { "//signal[@name='soAwManFeedFwd']", "//data[@name='b_HideManualSensorFunc']" })
                 {
-                    AppDomain.Unload(domain);
+                    XmlNode node = state.SelectSingleNode(path);
+                    node.ParentNode.RemoveChild(node);
                 }
-                File.Delete(file);
-            }
+            }, PressForwardThenBackward);
+
+            string warning = string.Format(PendantDesktop.Text("OPT560_AWMAN_TXT_FEEDERROR"), "soAwManFeedFwd");
+            Assert.Equal(new[] { "pressed:False", "warning:True", "rev held:1", "rev released:0", "sensor shown:True" }, seen.Take(5));
+            Assert.Contains(warning, seen);
         }
 
         /// <summary>Runs in the other domain; leaves what it saw in its "seen" data.</summary>
@@ -176,7 +197,8 @@ namespace TpsViewArc.Tests
                     "pressed:" + warnedOnPress,
                     "warning:" + texts.Contains(PendantDesktop.Text("OPT560_COMMON_TXT_WARNING")),
                     "rev held:" + held.ToString(CultureInfo.InvariantCulture),
-                    "rev released:" + ValueOf("soAwManFeedRev").ToString(CultureInfo.InvariantCulture)
+                    "rev released:" + ValueOf("soAwManFeedRev").ToString(CultureInfo.InvariantCulture),
+                    "sensor shown:" + Reflect.Field<Control>(Reflect.Field<object>(view, "_arcSensor"), "_groupBox").Visible
                 }.Concat(texts).ToArray());
                 PendantDesktop.Press(view, view.CancelItem);
             }

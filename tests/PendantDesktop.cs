@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Processes.Arc;
@@ -120,6 +122,40 @@ namespace TpsViewArc.Tests
         {
             return new TpsResourceManager("DRAVEVIO.Robotics.Processes.Arc.Resources.strings",
                 TafAssembly.Load("FlexPendantArcTexts.dll")).GetString(key);
+        }
+
+        /// <summary>
+        /// The process shares one controller state, so the steps run in an application domain of
+        /// their own whose controller reads the shipped state as edited (as ARC_CONTROLLER does for
+        /// the start program). Returns what the steps left in the domain's "seen" data.
+        /// </summary>
+        public static string[] InOwnState(Action<XmlDocument> edit, CrossAppDomainDelegate steps)
+        {
+            string shipped = Path.Combine(Path.GetDirectoryName(typeof(Controller).Assembly.Location), "controller.xml");
+            XmlDocument state = new XmlDocument();
+            state.Load(shipped);
+            edit(state);
+            string file = Path.Combine(Path.GetTempPath(), "arc-state-" + Guid.NewGuid().ToString("N") + ".xml");
+            state.Save(file);
+
+            string before = Environment.GetEnvironmentVariable("ARC_CONTROLLER");
+            AppDomain domain = null;
+            try
+            {
+                Environment.SetEnvironmentVariable("ARC_CONTROLLER", file);
+                domain = AppDomain.CreateDomain("own-state", null, AppDomain.CurrentDomain.SetupInformation);
+                domain.DoCallBack(steps);
+                return (string[])domain.GetData("seen");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ARC_CONTROLLER", before);
+                if (domain != null)
+                {
+                    AppDomain.Unload(domain);
+                }
+                File.Delete(file);
+            }
         }
 
         /// <summary>Makes T_ROB1 the active welding robot again through the program's own SetActiveWeldTask.</summary>

@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using DRAVEVIO.Robotics.Processes.Arc;
 using DRAVEVIO.Robotics.Tps.Controls;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
@@ -120,6 +122,58 @@ namespace TpsViewArc.Tests
                 }
                 Assert.Equal(7, Num(Datum.ReadItem("icurrent_incr", 1, 2)));
                 Assert.Equal(Num(_before[6].Trim('[', ']').Split(',')[0]), Num(Datum.ReadItem("icurrent_incr", 1, 1)));
+            }
+        }
+
+        [Fact]
+        public void UnderACommaCultureIncrementsAreReadAsRapidTextAndAPrefilledValueIsKept()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var pendant = new PendantDesktop())
+                {
+                    ArcViewSettings view = pendant.Open<ArcViewSettings>("_picSettings");
+                    Assert.Equal("0,5  V", Row(view, 3));
+                    SystemButton(view, 2).Checked = true;
+                    // The pad opens with the speed increment 1 mm/s = 2.36 ipm; OK confirms it.
+                    Enter(view, 0, "OK");
+                    Assert.Empty(PendantDesktop.Find<TpsCtrlNumPadWrapper>(pendant.Window));
+                    TapOk(view);
+                    Assert.Equal(1, Num(Datum.ReadItem("iweldspeed_incr", 1, 2)), 2);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        /// <summary>
+        /// A state whose distance increments hold arc system 1 only: reading them for system 2
+        /// fails while the view is built.
+        /// </summary>
+        [Fact]
+        public void AFailedIncrementReadIsReportedAndTheViewOpens()
+        {
+            string[] seen = PendantDesktop.InOwnState(state =>
+            {
+                XmlElement incr = (XmlElement)state.SelectSingleNode("//data[@name='idistance_incr']");
+                incr.SetAttribute("dims", "4,1");
+                incr.SetAttribute("value", "[[0.5],[0.5],[0.5],[0.5]]");
+            }, OpenSettings);
+
+            Assert.Contains(PendantDesktop.Text("OPT560_AWMAN_TXT_ERR_READINCRVAR"), seen);
+        }
+
+        /// <summary>Runs in the other domain; leaves the texts shown with the opened view in its "seen" data.</summary>
+        private static void OpenSettings()
+        {
+            using (var pendant = new PendantDesktop())
+            {
+                pendant.Open<ArcViewSettings>("_picSettings");
+                AppDomain.CurrentDomain.SetData("seen", pendant.Texts().ToArray());
             }
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DRAVEVIO.Robotics;
+using DRAVEVIO.Robotics.Controllers;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Processes.Arc;
 using Xunit;
@@ -51,6 +53,21 @@ namespace TpsViewArc.Tests
             {
                 Datum.Write(wd1, "wd1");
                 Datum.Write(wv1, "wv1");
+            }
+        }
+
+        [Fact]
+        public void AWeaveDataThatCannotBeWrittenOnOkIsNamedInTheWarning()
+        {
+            using (var pendant = new PendantDesktop())
+            using (Controller c = new Controller())
+            using (RapidData wv1 = c.Rapid.GetRapidData("wv1"))
+            {
+                // The controller refuses every write of wv1, the weave data loaded first.
+                wv1.ValueChanged += delegate { throw new GeneralException("write refused"); };
+                ArcViewTuning tuning = pendant.Open<ArcViewTuning>("_picTuning");
+                Press(tuning, "cmdBarItemChangeRobot"); // OK saves both data sets
+                Assert.Contains(string.Format(PendantDesktop.Text("OPT560_AWDCL_TXT_ERR_WRITEVAR"), "wv1"), pendant.Texts());
             }
         }
 

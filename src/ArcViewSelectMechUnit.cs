@@ -55,7 +55,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 // by name while adding items.
                 string _currentWeldingRobot = _arcSystemData.ActiveWeldRobotName;
 
-                // Layout stays suspended until ResumeLayout, which the catch below also calls.
+                // Layout stays suspended until ResumeLayout in finally, also after a failed read.
                 _listView.SuspendLayout();
                 _listView.Items.Clear();
                 DRAVEVIO.Robotics.Tps.Windows.Forms.ListViewItem listViewItem;
@@ -87,11 +87,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     if (currentItem != null)
                         _listView.SelectedIndex = currentItem.Index;
                 }
-
-                _listView.ResumeLayout();
             }
             // A GeneralException has probably been thrown by readstatus - already handled elsewhere!
             catch (GeneralException)
+            {; }
+            finally
             {
                 _listView.ResumeLayout();
             }

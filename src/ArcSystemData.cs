@@ -653,7 +653,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                             index[0] = i;
                             index[1] = j;
                             irdSWeldInhibSig = rdSWeldInhibSig.ReadItem(index);
-                            _blockSysSignalWelding[i - 1][j - 1] = DataTextHelper.RemoveSituationMarks(irdSWeldInhibSig.ToString());
+                            _blockSysSignalWelding[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdSWeldInhibSig.ToString());
                         }
                     }
                 }
@@ -676,7 +676,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                             index[0] = i;
                             index[1] = j;
                             irdSWeldInhibSig = rdSWeaveInhibSig.ReadItem(index);
-                            _blockSysSignalWeaving[i - 1][j - 1] = DataTextHelper.RemoveSituationMarks(irdSWeldInhibSig.ToString());
+                            _blockSysSignalWeaving[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdSWeldInhibSig.ToString());
                         }
                     }
                 }
@@ -699,7 +699,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                             index[0] = i;
                             index[1] = j;
                             irdSWeldInhibSig = rdSTrackInhibSig.ReadItem(index);
-                            _blockSysSignalTracking[i - 1][j - 1] = DataTextHelper.RemoveSituationMarks(irdSWeldInhibSig.ToString());
+                            _blockSysSignalTracking[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdSWeldInhibSig.ToString());
                         }
                     }
                 }
@@ -1477,9 +1477,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 string strTaskName = "";
                 strTaskName = _arcDclWrapper.ReadAwData("ActiveWeldIRB");
-                // The raw value goes through RemoveSituationMarks before it serves as a key into
+                // The raw value goes through RemoveQuotationMarks before it serves as a key into
                 // _mArcHT and _htUnits, both keyed by plain task names.
-                taskName = DataTextHelper.RemoveSituationMarks(strTaskName);
+                taskName = DataTextHelper.RemoveQuotationMarks(strTaskName);
 
                 return taskName;
             }

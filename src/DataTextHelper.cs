@@ -21,7 +21,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             // on every comma, nested ones too: "[1,2,3]" gives "1", "2", "3", but "[a,[b,c]]"
             // gives "a", "[b", "c]". Use GetValues when elements can nest.
             data = GetInternalData(data);
-            values = data.Split(new char[] { ',' });
+            values = data.Split(',');
         }
 
         /// <summary>
@@ -53,7 +53,6 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         /// <returns></returns>
         public static string CreatePath(string[] subPath)
         {
-            string path = "";
             StringBuilder sb = new StringBuilder();
             // The first item is read without a check, so an empty array throws.
             sb.Append(subPath[0]);
@@ -62,9 +61,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 sb.Append("\\");
                 sb.Append(subPath[i]);
             }
-            path = sb.ToString();
-            sb = null;
-            return path;
+            return sb.ToString();
         }
 
         /// <summary>
@@ -109,10 +106,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
             for (int ii = 0; ii < stVal.Length; ++ii)
             {
-                char ch2 = stVal[ii];
+                char ch = stVal[ii];
                 if (level == 0)
                 {
-                    switch (ch2)
+                    switch (ch)
                     {
                         case '\"':
                             level++;
@@ -123,7 +120,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                             addElement = true;
                             break;
                         default:
-                            if (ch2 == '[') 
+                            if (ch == '[') 
                             {
                                 level++;
                                 closingBrace = ']';
@@ -140,11 +137,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 }
                 else
                 {
-                    if (ch2 == '[')
+                    if (ch == '[')
                     {
                         ++level;
                     }
-                    else if (ch2 == closingBrace)
+                    else if (ch == closingBrace)
                     {
                         level--;
                         // A closed group is emitted here only at the end of the string. Elsewhere
@@ -180,7 +177,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         /// </summary>
         /// <param name="textToModify">Input string with quteation marks.</param>
         /// <returns>string without quotation marks.</returns>
-        public static string RemoveSituationMarks(string textToModify)
+        public static string RemoveQuotationMarks(string textToModify)
         {
             // Anything thrown inside the try, as for null input, returns the input unchanged.
             string modifiedString = textToModify;

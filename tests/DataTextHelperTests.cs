@@ -47,9 +47,9 @@ namespace TpsViewArc.Tests
         [InlineData("a\"b\"c\"", "abc")]
         [InlineData("plain", "plain")]
         [InlineData(null, null)]
-        public void RemoveSituationMarksRemovesEveryQuote(string text, string expected)
+        public void RemoveQuotationMarksRemovesEveryQuote(string text, string expected)
         {
-            Assert.Equal(expected, DataTextHelper.RemoveSituationMarks(text));
+            Assert.Equal(expected, DataTextHelper.RemoveQuotationMarks(text));
         }
 
         [Theory]

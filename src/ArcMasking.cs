@@ -371,8 +371,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             // flattened stValArray.
             _valueFilled = true;
             _globalIndex = -1;
-            string strVal = FastFilter(rdd, rdd.Value);
-            return strVal;
+            return FastFilter(rdd, rdd.Value);
         }
 
         public override string FilterValueString(RapidDataInfo rdi)
@@ -417,9 +416,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 _globalIndex = -1;
                 _valueFilled = false;
 
-                string strVal2 = FastFilter(_rdd, strVal);
-
-                return strVal2;
+                return FastFilter(_rdd, strVal);
             }
             catch (Exception ex)
             {
@@ -515,7 +512,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 // Loop structure variables in hierarchial order
-                string strVal2 = string.Empty;
+                string result = string.Empty;
 
                 // Depth-first walk. _globalIndex must advance once per leaf in the same order as
                 // stValArray, including hidden leaves, or later values shift onto the wrong
@@ -541,12 +538,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         {
                             if (_valueFilled)
                             {
-                                strVal2 = ConvertData(rdd, ConvertOperation.ConversionFromSI);
+                                result = ConvertData(rdd, ConvertOperation.ConversionFromSI);
                             }
                             else
                             {
-                                string vByIndex = GetValueByIndex(_globalIndex);
-                                strVal2 = ConvertData(rdd.Name, vByIndex, ConvertOperation.ConversionFromSI);
+                                result = ConvertData(rdd.Name, GetValueByIndex(_globalIndex), ConvertOperation.ConversionFromSI);
                             }
                         }
                         break;
@@ -554,7 +550,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     case SymbolType.Record:
                         if (CheckVariableRelation(rdd.Name))
                         {
-                            strVal2 = "[";
+                            result = "[";
                             foreach (RapidDataDefinition rddArray in rdd.Components)
                             {
                                 string s = FastFilter(rddArray, rddArray.ToString());
@@ -562,13 +558,13 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                                 // c="3" gives "[1,3]".
                                 if (s != string.Empty)
                                 {
-                                    strVal2 += s + ",";
+                                    result += s + ",";
                                 }
                             }
                             // Drops the separator after the last kept component. A record whose
                             // components are all hidden gives "[]".
-                            strVal2 = strVal2.TrimEnd(',');
-                            strVal2 += "]";
+                            result = result.TrimEnd(',');
+                            result += "]";
                         }
                         else
                         {
@@ -582,8 +578,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         break;
                 }
 
-                strVal2 = strVal2.TrimEnd(',');
-                return strVal2;
+                result = result.TrimEnd(',');
+                return result;
             }
             catch (Exception ex)
             {
@@ -622,8 +618,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             // Removes every '[' and ']' anywhere in each element, in place.
             for (int i = 0; i <= inArr.Length - 1; i++)
             {
-                string w = inArr[i];
-                inArr[i] = w.Replace("[", "");
+                inArr[i] = inArr[i].Replace("[", "");
                 inArr[i] = inArr[i].Replace("]", "");
             }
             return inArr;

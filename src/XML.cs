@@ -227,15 +227,15 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
                 // An evaluation failure stops the loop. The partly filled table is then used but
                 // not cached.
-                foreach (string i in _htRelations.Keys)
+                foreach (string varName in _htRelations.Keys)
                 {
                     // Convert all relation strings using parse logic
-                    str = _parser.FilterRapidVariables((string)_htRelations[i]);
+                    str = _parser.FilterRapidVariables((string)_htRelations[varName]);
 
                     // A relation that substitutes to an empty string counts as visible.
                     if (str.Equals(string.Empty))
                     {
-                        _htMask.Add(i, "True");
+                        _htMask.Add(varName, "True");
                     }
                     else
                     {
@@ -243,7 +243,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         bool b = _eval.EvalString2Bool(str);
                         // Stored as "True" or "False". Convert.ToBoolean in GetRelation ignores
                         // case, so the "true" written for tracking fields also reads as true.
-                        _htMask.Add(i, b.ToString());
+                        _htMask.Add(varName, b.ToString());
                     }
                 }
 
@@ -272,8 +272,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 return true;
             }
 
-            bool ret = Convert.ToBoolean(_htMask[varName]);
-            return ret;
+            return Convert.ToBoolean(_htMask[varName]);
         }
 
 
@@ -303,21 +302,21 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         public void SetActiveScope(string task, string dataType)
         {
             // Any unrecognized data type falls back to arc system 1.
-            int i = 1;
+            int systemNr = 1;
             if (dataType == "welddata" || dataType == "weavedata" || dataType == "seamdata" || dataType == "trackdata")
             {
-                i = 1;
+                systemNr = 1;
             }
             if (dataType == "welddata1" || dataType == "weavedata1" || dataType == "seamdata1" || dataType == "trackdata1")
             {
-                i = 2;
+                systemNr = 2;
             }
             if (dataType == "welddata2" || dataType == "weavedata2" || dataType == "seamdata2" || dataType == "trackdata2")
             {
-                i = 3;
+                systemNr = 3;
             }
 
-            this.SetActiveScope(task, i);
+            this.SetActiveScope(task, systemNr);
         }
 
 

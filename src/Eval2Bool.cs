@@ -87,7 +87,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         /// In order to get the operator precedence correct the parser starts
         /// by trying to match a valid primary operand (Factor) by prioritizing
         /// a higher precedence before returning to a lower level (regular select)
-        /// To simplify E_funcion arguments call by an implicit integer assignment.
+        /// To simplify E_function arguments call by an implicit integer assignment.
         /// This parser was originally missing unary support causing it
         /// to fail in Visual Studio due to out of bounds indexes
         /// </summary>
@@ -144,7 +144,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 E_match("(");
                 v = E_prs(1);
                 E_match(")");
-                v = E_funcion(tmp, v);
+                v = E_function(tmp, v);
             }
             else if (e_tok == "true")
             {
@@ -401,7 +401,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         /// <param name="fun">Name of the function.</param>
         /// <param name="arg">Value of the argument.</param>
         /// <returns>Value of the evaluated function.</returns>
-        private double E_funcion(string fun, double arg)
+        private double E_function(string fun, double arg)
 		{
 			double retval = 0;
 	

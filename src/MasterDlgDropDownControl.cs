@@ -562,14 +562,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				}
 				else
 				{
-					bool bBlockWelding = _arcSystemData.GetBlockWelding();
-					BlockWelding = bBlockWelding;
-					bBlockWelding = _arcSystemData.GetBlockWeaving();
-					BlockWeaving = bBlockWelding;
-					bBlockWelding = _arcSystemData.GetBlockTracking();
-					BlockTracking = bBlockWelding;
-					bBlockWelding = _arcSystemData.GetBlockAll();
-					BlockAll = bBlockWelding;
+					BlockWelding = _arcSystemData.GetBlockWelding();
+					BlockWeaving = _arcSystemData.GetBlockWeaving();
+					BlockTracking = _arcSystemData.GetBlockTracking();
+					BlockAll = _arcSystemData.GetBlockAll();
 				}
 			}
 			catch (Exception ex)

@@ -221,12 +221,12 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             _lblWeaving.TextAlign = ContentAlignment.TopCenter;
             // _lblTracking
             _lblTracking.Size = new Size(_picBoxTrackBlocked.Width, 40);
-            _lblTracking.Location = new Point(_picBoxTrackBlocked.Left, _picBoxTrackBlocked.Top + +_picBoxTrackBlocked.Height + 10);
+            _lblTracking.Location = new Point(_picBoxTrackBlocked.Left, _picBoxTrackBlocked.Top + _picBoxTrackBlocked.Height + 10);
             _lblTracking.Font = TpsFont.Font11b;
             _lblTracking.TextAlign = ContentAlignment.TopCenter;
             // _lblAll
             _lblAll.Size = new Size(_picBoxAllBlocked.Width + 65, 55);
-            _lblAll.Location = new Point(_picBoxAllBlocked.Left, _picBoxAllBlocked.Top + +_picBoxAllBlocked.Height + 10);
+            _lblAll.Location = new Point(_picBoxAllBlocked.Left, _picBoxAllBlocked.Top + _picBoxAllBlocked.Height + 10);
             _lblAll.Font = TpsFont.Font11b;
             _lblAll.TextAlign = ContentAlignment.TopCenter;
 
@@ -384,15 +384,13 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
         private void CheckBlockingStatus()
         {
-            bool blocked;
             bool sysSignalBlock = false;
             // The active robot is fetched at most once, and only when some process is blocked,
             // because the system-signal query is needed only for a blocked process.
             MechanicalUnit robot = null;
             try
             {
-                blocked = _arcSystemData.GetBlockWelding();
-                BlockWelding = blocked;
+                BlockWelding = _arcSystemData.GetBlockWelding();
                 if (BlockWelding == true)
                 {
                     if (robot == null)
@@ -403,8 +401,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     // notice once after all four states are read.
                     sysSignalBlock = sysSignalBlock || _arcSystemData.GetBlockWeldingSysSignal(robot);
                 }
-                blocked = _arcSystemData.GetBlockWeaving();
-                BlockWeaving = blocked;
+                BlockWeaving = _arcSystemData.GetBlockWeaving();
                 if (BlockWeaving == true)
                 {
                     if (robot == null)
@@ -413,8 +410,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                     }
                     sysSignalBlock = sysSignalBlock || _arcSystemData.GetBlockWeavingSysSignal(robot);
                 }
-                blocked = _arcSystemData.GetBlockTracking();
-                BlockTracking = blocked;
+                BlockTracking = _arcSystemData.GetBlockTracking();
                 if (BlockTracking == true)
                 {
                     if (robot == null)
@@ -425,8 +421,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 }
                 // The All state is read without a system-signal check, so it never triggers the
                 // notice by itself.
-                blocked = _arcSystemData.GetBlockAll();
-                BlockAll = blocked;
+                BlockAll = _arcSystemData.GetBlockAll();
 
                 // A GeneralException from any read stops this method silently, leaving the later
                 // properties unchanged and no notice shown.
@@ -537,15 +532,11 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         {
             try
             {
-                bool blocked = _arcSystemData.GetBlockWelding();
-                _picBoxWeldBlocked.Toggled = blocked;
+                _picBoxWeldBlocked.Toggled = _arcSystemData.GetBlockWelding();
 
-                blocked = _arcSystemData.GetBlockWeaving();
-                _picBoxWeaveBlocked.Toggled = blocked;
-                blocked = _arcSystemData.GetBlockTracking();
-                _picBoxTrackBlocked.Toggled = blocked;
-                blocked = _arcSystemData.GetBlockAll();
-                _picBoxAllBlocked.Toggled = blocked;
+                _picBoxWeaveBlocked.Toggled = _arcSystemData.GetBlockWeaving();
+                _picBoxTrackBlocked.Toggled = _arcSystemData.GetBlockTracking();
+                _picBoxAllBlocked.Toggled = _arcSystemData.GetBlockAll();
 
                 if (_picBoxAllBlocked.Toggled == true) // Show as Blocked
                 {

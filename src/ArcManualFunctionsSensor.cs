@@ -331,8 +331,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 {
                     manualSensorFunc = c.Rapid.GetRapidData("b_HideManualSensorFunc");
                     // Hide the sensor interface if the RAPID flag is true
-                    bool b = System.Convert.ToBoolean(manualSensorFunc.Value.ToString());
-                    if (b)
+                    bool hide = System.Convert.ToBoolean(manualSensorFunc.Value.ToString());
+                    if (hide)
                     {
                         _groupBox.Visible = false;
                     }
@@ -539,7 +539,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		{
             string _activeTask;
             int _processId;
-            string _offsexname = string.Empty;
+            string calibOffsetVarName = string.Empty;
 		    RapidSymbol[] calVariables = null;
 
             try
@@ -549,18 +549,18 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
                 // Key of the sensor class instance. For example, process 1 and task T1 give
                 // "ARC1_SENS_T1".
-                string offsex_index = "ARC" + _processId + "_SENS_" + _activeTask;
+                string sensorClassInstance = "ARC" + _processId + "_SENS_" + _activeTask;
 
                 using (Controller c = new Controller())
                 {
                     // Two-step lookup: the class instance names a sensor property set, and that
                     // set names the pos variable holding the calibration offset.
-                    string sensor = c.Configuration.Read("PROC", "ARC_SENSOR_CLASS", offsex_index, "use_sensor_prop");
-                    _offsexname = c.Configuration.Read("PROC", "ARC_SENSOR_PROP", sensor, "calib_var_offs_name");
+                    string sensor = c.Configuration.Read("PROC", "ARC_SENSOR_CLASS", sensorClassInstance, "use_sensor_prop");
+                    calibOffsetVarName = c.Configuration.Read("PROC", "ARC_SENSOR_PROP", sensor, "calib_var_offs_name");
                 }
 
                 // Get the pos data holding the sensor calibration offset
-                calVariables = _arcDclWrapper.GetDataByType(_activeTask, "pos", SymbolSearchMethod.Block, _offsexname);
+                calVariables = _arcDclWrapper.GetDataByType(_activeTask, "pos", SymbolSearchMethod.Block, calibOffsetVarName);
             }
             catch (GeneralException)
             {
@@ -585,10 +585,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                                         _tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
                     return;
                 }
-                string val = string.Empty;
-
                 // The offset is read as text and parsed into a Pos. Only its Y and Z are kept.
-                val = _arcDclWrapper.ReadAwData(calVariables[0].Scope);
+                string val = _arcDclWrapper.ReadAwData(calVariables[0].Scope);
 
                 Pos pos = new DRAVEVIO.Robotics.Controllers.RapidDomain.Pos();
                 pos.FillFromString(val);

@@ -352,7 +352,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 // Parent.Parent assumes the panel sits inside a container within the hosting view;
                 // a free-standing panel would fail here.
-                GTPUMessageBox.Show(Parent.Parent, (MessageBoxEventHandler)null, string.Format(_tpsRm.GetString("OPT560_AWMAN_TXT_FEEDERROR"), _signalDoWirefeedForward), _tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
+                GTPUMessageBox.Show(Parent.Parent, null, string.Format(_tpsRm.GetString("OPT560_AWMAN_TXT_FEEDERROR"), _signalDoWirefeedForward), _tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
             }
         }
 
@@ -360,7 +360,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         {
             if (_errorOnFeedBwd == true)
             {
-                GTPUMessageBox.Show(Parent.Parent, (MessageBoxEventHandler)null, string.Format(_tpsRm.GetString("OPT560_AWMAN_TXT_FEEDERROR"), _signalDoWirefeedBackward), _tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
+                GTPUMessageBox.Show(Parent.Parent, null, string.Format(_tpsRm.GetString("OPT560_AWMAN_TXT_FEEDERROR"), _signalDoWirefeedBackward), _tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
             }
         }
 
@@ -368,7 +368,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         {
             if (_errorOnFeedStickOut == true)
             {
-                GTPUMessageBox.Show(Parent.Parent, (MessageBoxEventHandler)null, string.Format(_tpsRm.GetString("OPT560_AWMAN_TXT_FEEDERROR"), _signalDoWirefeedStickout), _tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
+                GTPUMessageBox.Show(Parent.Parent, null, string.Format(_tpsRm.GetString("OPT560_AWMAN_TXT_FEEDERROR"), _signalDoWirefeedStickout), _tpsRm.GetString("OPT560_COMMON_TXT_WARNING"), MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
             }
         }
 

@@ -227,7 +227,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
         /// <summary>
         /// Each child panel is told about the new robot first; the base call must run last for exit
-        /// to work, as the existing Swedish comment says.
+        /// to work.
         /// </summary>
         public override void WeldingRobotChangedByDropDown()
         {

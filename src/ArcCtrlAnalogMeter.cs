@@ -365,7 +365,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             // Degrees from vertical. With 0..100 the increment is 0.9, so 0 gives -45, 50 gives 0
             // and 110 gives 54.
             float angle = (float)(_increment * localValue - 90 + _StartAngle);
-            float angleRadians = (float)((angle * System.Math.PI) / (double)180);
+            float angleRadians = (float)((angle * System.Math.PI) / 180);
 
             for (int pos = 0; pos < _pointArrObject.Length; pos++)
             {
@@ -373,8 +373,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 double yVal = _pointArrObject[pos].Y;
                 double Sine, Cosine;
 
-                Sine = System.Math.Sin((double)angleRadians);
-                Cosine = System.Math.Cos((double)angleRadians);
+                Sine = System.Math.Sin(angleRadians);
+                Cosine = System.Math.Cos(angleRadians);
 
                 // Each needle point is rotated about the origin, then moved to the pivot.
                 _pointArr[pos].X = (int)((xVal * Cosine) - (yVal * Sine) + _centerPoint.X);
@@ -406,10 +406,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             _pointArrObject[2] = new Point(4, -14);
             _pointArrObject[3] = new Point(-4, -14);
             
-            double textLevel = _maxLevel - _minLevel;
+            double levelRange = _maxLevel - _minLevel;
             // Degrees per unit across the 90-degree sweep. An empty range gives 0, so the needle
             // rests at the min angle instead of dividing by zero.
-            _increment = (textLevel != 0) ? (90 / (_maxLevel - _minLevel)) : (0);
+            _increment = (levelRange != 0) ? (90 / (_maxLevel - _minLevel)) : (0);
             _xCoordMinLevelTxt = (int)(_centerPoint.X * 0.187);
             _yCoordMinLevelTxt = (int)(_centerPoint.Y * 0.663);
 

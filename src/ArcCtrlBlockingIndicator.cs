@@ -133,7 +133,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             _bitmapTrack = _tpsRm.GetImage("arcMiniBlockingTracking24.gif");
             _bitmapAll = _tpsRm.GetImage("arcMiniBlockingAll24.gif");
 
-            Size = new Size(_iconSize * 4 + _iconSpacingHorizontal * 3, 24);
+            Size = new Size(_iconSize * 4 + _iconSpacingHorizontal * 3, _iconSize);
             this.BackColor = Color.White;
         }
 

@@ -68,21 +68,17 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			_loadingImage = new Bitmap(this._tpsRm.GetImage("ArcIntroPicture.jpg"));
 			using (Graphics gfx = Graphics.FromImage(_loadingImage))
 			{
-				SolidBrush blackBrush = new SolidBrush(Color.Black);
-				SolidBrush whiteBrush = new SolidBrush(Color.Black);
-				Font f = TpsFont.Font14;
-				Font f2 = TpsFont.Font20b;
+				SolidBrush textBrush = new SolidBrush(Color.Black);
+				Font loadingFont = TpsFont.Font20b;
 
 				String strLoadTag = this._tpsRm.GetString("OPT560_AWDSK_TXT_LOADING") + "...";
 				int screenWidth = 640;
-				SizeF size = gfx.MeasureString(strLoadTag, f2);
+				SizeF size = gfx.MeasureString(strLoadTag, loadingFont);
 
 				// Draw "Loading..."
-				gfx.DrawString(strLoadTag, f2, whiteBrush, (screenWidth - size.Width) / 2, 210);
-                if (blackBrush != null)
-                    blackBrush.Dispose();
-                if (whiteBrush != null)
-                    whiteBrush.Dispose();
+				gfx.DrawString(strLoadTag, loadingFont, textBrush, (screenWidth - size.Width) / 2, 210);
+                if (textBrush != null)
+                    textBrush.Dispose();
 			}
 
 			// Initialize progress bar

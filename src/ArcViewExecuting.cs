@@ -68,7 +68,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 		
 		private int _titleHeight = 28;
 		
-		private Label _label1;
+		private Label _lblSplash;
 		private Panel _pnlBlackBgBorder;
 		private Panel _pnlYellowSplash;
 		#endregion
@@ -96,7 +96,6 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 			_mArc = mArc;
 			_rdWeldName = _rapid.GetRapidData( new string[] {"WeldTuningName"} );
 			_rdWeaveName = _rapid.GetRapidData( new string[] {"WeaveTuningName"} );
-			_ioSystem = _controller.IOSystem;
 			_soArcProcActive = (DigitalSignal)_ioSystem.GetSignal( "soArcProcActive" );
 			_soAwNewArcData = (DigitalSignal)_ioSystem.GetSignal( "soAwNewArcData" );
 			_soAwBlockTuning = (DigitalSignal)_ioSystem.GetSignal( "soAwBlockTuning" );
@@ -167,9 +166,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 							_arcDclWrapper.Dispose();
 							_arcDclWrapper = null;
 						}
-						if ( _label1 != null ) {
-							_label1.Dispose();
-							_label1 = null;
+						if ( _lblSplash != null ) {
+							_lblSplash.Dispose();
+							_lblSplash = null;
 						}
 						if ( _pnlBlackBgBorder != null ) {
 							_pnlBlackBgBorder.Dispose();
@@ -235,7 +234,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 		/// </summary>
 		private void _soArcProcActive_Changed( object sender, SignalChangedEventArgs e ) {
 			try {
-				SignalState state = (SignalState)e.NewSignalState;
+				SignalState state = e.NewSignalState;
 				if ( state.Value == (float)Signal.SigVal.One ) {
 					_welding = true;
 					// Start tuning
@@ -460,9 +459,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 				awData = _arcDclWrapper.ReadAwData( new string[] {"AiWeldCurrDef"} );
 				// Convert.ToBoolean accepts only text such as True or False. Any other text throws
 				// FormatException, which the general catch below turns into a disabled button.
-				_aiCurrDefined = (bool)Convert.ToBoolean( awData );			// aiCurrDefined
+				_aiCurrDefined = Convert.ToBoolean( awData );			// aiCurrDefined
 				awData = _arcDclWrapper.ReadAwData( new string[] {"AiWeldVoltDef"} );
-				_aiVoltDefined = (bool)Convert.ToBoolean( awData );			// aiVoltDefined
+				_aiVoltDefined = Convert.ToBoolean( awData );			// aiVoltDefined
 				
 				if ( _aiCurrDefined || _aiVoltDefined ) {
 					cmdBarItemMeas.Text = _tpsRM.GetString( "OPT560_AWEXE_TXT_MEASVALUES" );
@@ -588,21 +587,21 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 			_pen = new Pen( Color.Black );
 			_brush = new SolidBrush( Color.Black );
 
-			_label1 = new System.Windows.Forms.Label();
-			_label1.Font = DRAVEVIO.Robotics.Tps.Windows.Forms.TpsFont.Font15b;
-			_label1.Location = new System.Drawing.Point(2, 50);
-			_label1.Size = new System.Drawing.Size(636, 30);
-			_label1.Visible = true;
-			_label1.TextAlign = System.Drawing.ContentAlignment.TopCenter;
-			_label1.ForeColor = System.Drawing.Color.Black;
-			_label1.BackColor = System.Drawing.Color.Yellow;
+			_lblSplash = new System.Windows.Forms.Label();
+			_lblSplash.Font = DRAVEVIO.Robotics.Tps.Windows.Forms.TpsFont.Font15b;
+			_lblSplash.Location = new System.Drawing.Point(2, 50);
+			_lblSplash.Size = new System.Drawing.Size(636, 30);
+			_lblSplash.Visible = true;
+			_lblSplash.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+			_lblSplash.ForeColor = System.Drawing.Color.Black;
+			_lblSplash.BackColor = System.Drawing.Color.Yellow;
 			
 			_pnlYellowSplash = new System.Windows.Forms.Panel();
 			_pnlYellowSplash.Location = new System.Drawing.Point(2, 2);
 			_pnlYellowSplash.Size = new System.Drawing.Size(636, 125);
 			_pnlYellowSplash.BackColor = System.Drawing.Color.Yellow;
 			_pnlYellowSplash.Visible = true;
-			_pnlYellowSplash.Controls.Add( _label1 );
+			_pnlYellowSplash.Controls.Add( _lblSplash );
 			
 			_pnlBlackBgBorder = new System.Windows.Forms.Panel();
 			_pnlBlackBgBorder.Location = new System.Drawing.Point(0, 118);
@@ -779,7 +778,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 		}
 		
 		private void RefreshSplashText( object sender, FlagEventArgs e ) {
-			// Calls from other threads are posted back to the UI thread, because _label1 may only
+			// Calls from other threads are posted back to the UI thread, because _lblSplash may only
 			// be changed there.
 			if ( InvokeRequired ) {
 				BeginInvoke( new EventHandler<FlagEventArgs>( RefreshSplashText ), new object[] {sender, e} );
@@ -791,10 +790,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc {
 
 		private void UpdateSplashText( bool onUpdatingMaskingRules ) {
 			if ( onUpdatingMaskingRules ) {
-				_label1.Text = _tpsRM.GetString( "OPT560_AWEXE_TXT_NEWSYSTEMCFG" );
+				_lblSplash.Text = _tpsRM.GetString( "OPT560_AWEXE_TXT_NEWSYSTEMCFG" );
 				return;
 			}
-			_label1.Text = _tpsRM.GetString( "OPT560_AWEXE_TXT_NOTUNEDATA" );
+			_lblSplash.Text = _tpsRM.GetString( "OPT560_AWEXE_TXT_NOTUNEDATA" );
 		}
 		#endregion
 

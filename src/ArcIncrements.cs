@@ -323,24 +323,19 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			switch((IncrItem)_active_listViewItem.Tag)
 			{
 				case IncrItem.WeldSpeed:
-					double temp = _incrWeldspeed[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString(numberFormatInfo);
+					val = _incrWeldspeed[_tmpSystemNo-1].IncrValue.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Wirefeed:
-					temp = _incrWirefeed[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString(numberFormatInfo);
+					val = _incrWirefeed[_tmpSystemNo-1].IncrValue.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Distance:
-					temp = _incrDistance[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString(numberFormatInfo);
+					val = _incrDistance[_tmpSystemNo-1].IncrValue.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Voltage:
-					temp = _incrVoltage[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString(numberFormatInfo);
+					val = _incrVoltage[_tmpSystemNo-1].IncrValue.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Control:
-					temp = _incrControl[_tmpSystemNo-1].IncrValue;
-					val = temp.ToString(numberFormatInfo);
+					val = _incrControl[_tmpSystemNo-1].IncrValue.ToString(numberFormatInfo);
 					break;
 				case IncrItem.Current:
 					val = _incrCurrent[_tmpSystemNo-1].IncrValue.ToString(numberFormatInfo);
@@ -411,7 +406,6 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		/// </summary>
 		public void RefreshIncrements()
 		{
-			string convStr = string.Empty;
 			double ival;
 			ArcSystemData.ConversionUnit convUnit;
 
@@ -424,16 +418,14 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					_activeAwsysunit = _arcSystemData.GetAwSysUnit(_tmpSystemNo);
 
 					ival = _arcSystemData.GetIncrWeldSpeed(i);
-					convStr = _activeAwsysunit.velocity_unit;
-					convUnit = _arcSystemData.GetConversionUnit(convStr);
+					convUnit = _arcSystemData.GetConversionUnit(_activeAwsysunit.velocity_unit);
 					// Round to two decimals through decimal; for example 0.01667 becomes 0.02.
 					ival = (double)decimal.Round((decimal)_arcSystemData.ConvertFromSI(ival, convUnit), 2);
 					_incrWeldspeed[i-1].IncrValue = ival;
 					_incrWeldspeed[i-1].Modified = false;
 
 					ival = _arcSystemData.GetIncrWirefeed(i);
-					convStr = _activeAwsysunit.feed_unit;
-					convUnit = _arcSystemData.GetConversionUnit(convStr);
+					convUnit = _arcSystemData.GetConversionUnit(_activeAwsysunit.feed_unit);
 					ival = (double)decimal.Round((decimal)_arcSystemData.ConvertFromSI(ival, convUnit), 2);
 					_incrWirefeed[i-1].IncrValue = ival;
 					_incrWirefeed[i-1].Modified = false;
@@ -445,8 +437,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					{
 						ival = 2.9;
 					}
-					convStr = _activeAwsysunit.length_unit;
-					convUnit = _arcSystemData.GetConversionUnit(convStr);
+					convUnit = _arcSystemData.GetConversionUnit(_activeAwsysunit.length_unit);
 					ival = (double)decimal.Round((decimal)_arcSystemData.ConvertFromSI(ival, convUnit), 2);
 					_incrDistance[i-1].IncrValue = ival;
 					_incrDistance[i-1].Modified = false;

@@ -334,8 +334,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		//===============================================================================
 		private bool CheckRapidBackgroundTaskStatus()
 		{
-			bool status = true;
-			return status;
+			return true;
 		}
 		//===============================================================================
 		private void CheckOperatingMode()
@@ -378,17 +377,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				}
 				else
 				{
-					bool getBlockWelding = _arcSystemData.GetBlockWelding();
-					BlockWelding = getBlockWelding;
-					
-					bool getBlockWeaving = _arcSystemData.GetBlockWeaving();
-					BlockWeaving = getBlockWeaving;
-
-					bool getBlockTracking = _arcSystemData.GetBlockTracking();
-					BlockTracking = getBlockTracking;
-
-					bool getBlockAll = _arcSystemData.GetBlockAll();
-					BlockAll = getBlockAll;
+					BlockWelding = _arcSystemData.GetBlockWelding();
+					BlockWeaving = _arcSystemData.GetBlockWeaving();
+					BlockTracking = _arcSystemData.GetBlockTracking();
+					BlockAll = _arcSystemData.GetBlockAll();
 				}
 			}
 			catch(GeneralException)
@@ -739,7 +731,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		/// </summary>
 		private void ArcDialogClosed(object sender, EventArgs e)
 		{
-			if((GTPUMasterDialog) sender != null)
+			if(sender != null)
 			{
 				((GTPUMasterDialog) sender).Dispose();
 				sender = null;
@@ -754,7 +746,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		/// </summary>
 		private void ArcViewSelectMechUnit_Closed(object sender, EventArgs e)
 		{
-			if((GTPUMasterDialog) sender != null)
+			if(sender != null)
 			{
 				((GTPUMasterDialog) sender).Dispose();
 				sender = null;

@@ -183,14 +183,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				}
 				else
 				{
-					bool inhibiton = _arcSystemData.GetBlockWelding();
-					BlockWelding  = inhibiton;
-					inhibiton = _arcSystemData.GetBlockWeaving();
-					BlockWeaving  = inhibiton;
-					inhibiton = _arcSystemData.GetBlockTracking();
-					BlockTracking  = inhibiton;
-					inhibiton = _arcSystemData.GetBlockAll();
-					this.BlockAll  = inhibiton;
+					BlockWelding  = _arcSystemData.GetBlockWelding();
+					BlockWeaving  = _arcSystemData.GetBlockWeaving();
+					BlockTracking  = _arcSystemData.GetBlockTracking();
+					this.BlockAll  = _arcSystemData.GetBlockAll();
 				}
 			}
 			catch(GeneralException)

@@ -604,8 +604,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                 try
                 {
                     rdNrOfArcSystems = this._Rapid.GetRapidData("nArcSystems");
-                    IRapidData iRapidDataNrOfArcSystems = rdNrOfArcSystems.Value;
-                    nrOfArcSystems = Convert.ToInt32(iRapidDataNrOfArcSystems.ToString());
+                    nrOfArcSystems = Convert.ToInt32(rdNrOfArcSystems.Value.ToString());
                 }
                 catch (GeneralException)
                 {
@@ -638,7 +637,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             if (!_blockSysSignalsChecked)
             {
                 RapidData rdSWeldInhibSig = null;
-                IRapidData irdSWeldInhibSig;
+                IRapidData irdInhibSig;
                 int[] index = new int[2];
                 rdSWeldInhibSig = this._Rapid.GetRapidData("sWeldInhibSig");
 
@@ -652,8 +651,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                             // the zero-based tables.
                             index[0] = i;
                             index[1] = j;
-                            irdSWeldInhibSig = rdSWeldInhibSig.ReadItem(index);
-                            _blockSysSignalWelding[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdSWeldInhibSig.ToString());
+                            irdInhibSig = rdSWeldInhibSig.ReadItem(index);
+                            _blockSysSignalWelding[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdInhibSig.ToString());
                         }
                     }
                 }
@@ -675,8 +674,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         {
                             index[0] = i;
                             index[1] = j;
-                            irdSWeldInhibSig = rdSWeaveInhibSig.ReadItem(index);
-                            _blockSysSignalWeaving[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdSWeldInhibSig.ToString());
+                            irdInhibSig = rdSWeaveInhibSig.ReadItem(index);
+                            _blockSysSignalWeaving[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdInhibSig.ToString());
                         }
                     }
                 }
@@ -698,8 +697,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         {
                             index[0] = i;
                             index[1] = j;
-                            irdSWeldInhibSig = rdSTrackInhibSig.ReadItem(index);
-                            _blockSysSignalTracking[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdSWeldInhibSig.ToString());
+                            irdInhibSig = rdSTrackInhibSig.ReadItem(index);
+                            _blockSysSignalTracking[i - 1][j - 1] = DataTextHelper.RemoveQuotationMarks(irdInhibSig.ToString());
                         }
                     }
                 }
@@ -992,39 +991,39 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         /// </summary>
         public ConversionUnit GetConversionUnit(string unit2convert)
         {
-            if ((unit2convert == "m_s"))
+            if (unit2convert == "m_s")
             {
                 return ConversionUnit.m_s;
             }
-            if ((unit2convert == "m_min"))
+            if (unit2convert == "m_min")
             {
                 return ConversionUnit.m_min;
             }
-            if ((unit2convert == "mm_min"))
+            if (unit2convert == "mm_min")
             {
                 return ConversionUnit.mm_min;
             }
-            if ((unit2convert == "mm_s"))
+            if (unit2convert == "mm_s")
             {
                 return ConversionUnit.mm_s;
             }
-            if ((unit2convert == "ipm"))
+            if (unit2convert == "ipm")
             {
                 return ConversionUnit.ipm;
             }
-            if ((unit2convert == "m"))
+            if (unit2convert == "m")
             {
                 return ConversionUnit.m;
             }
-            if ((unit2convert == "mm"))
+            if (unit2convert == "mm")
             {
                 return ConversionUnit.mm;
             }
-            if ((unit2convert == "inch"))
+            if (unit2convert == "inch")
             {
                 return ConversionUnit.inch;
             }
-            if ((unit2convert == "cm_min"))
+            if (unit2convert == "cm_min")
             {
                 return ConversionUnit.cm_min;
             }
@@ -1160,36 +1159,26 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         {
             // Returns a unit name such as mm_s or ipm, which GetConversionUnit and PrettyPrintUnit
             // accept.
-            Awsysunit awsysunit = GetAwSysUnit(system_no);
-            
-            return awsysunit.velocity_unit;
+            return GetAwSysUnit(system_no).velocity_unit;
         }
 
 
         public string GetLengthUnit(int system_no)
         {
-            Awsysunit awsysunit = GetAwSysUnit(system_no);
-            
-            return awsysunit.length_unit;
+            return GetAwSysUnit(system_no).length_unit;
         }
 
 
         public string GetFeedUnit(int system_no)
         {
-            Awsysunit awsysunit = GetAwSysUnit(system_no);
-            
-            return awsysunit.feed_unit;
+            return GetAwSysUnit(system_no).feed_unit;
         }
 
 
         public Awsysunit GetAwSysUnit(int system_no)
         {
             // The task comes from ActiveWeldIRB, so the units follow the active robot.
-            string strTask = this.GetActiveWeldTask();
-            
-            Awsysunit awsysunit = GetAwSysUnit(system_no, strTask);
-
-            return awsysunit;
+            return GetAwSysUnit(system_no, this.GetActiveWeldTask());
         }
 
 
@@ -1200,9 +1189,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             // then throws.
             Awsysunit[] awsysunitArr = (Awsysunit[])_htUnits[task];
 
-            Awsysunit awsysunit = awsysunitArr[system_no - 1];
-
-            return awsysunit;
+            return awsysunitArr[system_no - 1];
         }
         #endregion
 
@@ -1317,8 +1304,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
             try
             {
-                string strAutoinhibOn = "";
-                strAutoinhibOn = this.GetAwSysFuncField(weldingRobot, "autoinhib_on");
+                string strAutoinhibOn = this.GetAwSysFuncField(weldingRobot, "autoinhib_on");
                 aoe_retVal = Convert.ToBoolean(strAutoinhibOn);
 
                 return aoe_retVal;
@@ -1393,8 +1379,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             int system_no = 1;
             try
             {
-                string value = "";
-                value = _arcDclWrapper.ReadAwData("nActWeldSystem");
+                string value = _arcDclWrapper.ReadAwData("nActWeldSystem");
                 system_no = Convert.ToInt32(value);
 
                 return (system_no);
@@ -1421,14 +1406,12 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             int system_no = 1;
             try
             {
-                Num bT;
+                Num actWeldSys;
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                index[0] = this.GetWeldingRobotIndex(taskName);
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 // nActWeldSys is indexed by the robot's nLoctaskID, which is 1-based.
-                bT = (Num)_rdActWeldSys.ReadItem(index);
-                system_no = Convert.ToInt32(bT.ToString());
+                actWeldSys = (Num)_rdActWeldSys.ReadItem(index);
+                system_no = Convert.ToInt32(actWeldSys.ToString());
 
                 return (system_no);
             }
@@ -1475,8 +1458,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             string taskName = "";
             try
             {
-                string strTaskName = "";
-                strTaskName = _arcDclWrapper.ReadAwData("ActiveWeldIRB");
+                string strTaskName = _arcDclWrapper.ReadAwData("ActiveWeldIRB");
                 // The raw value goes through RemoveQuotationMarks before it serves as a key into
                 // _mArcHT and _htUnits, both keyed by plain task names.
                 taskName = DataTextHelper.RemoveQuotationMarks(strTaskName);
@@ -1531,8 +1513,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 // The system comes from GetSelectedSystem(), that is nActWeldSystem, not the
                 // active robot's entry in nActWeldSys.
-                int system_no = GetSelectedSystem();
-                d = GetIncrWeldSpeed(system_no);
+                d = GetIncrWeldSpeed(GetSelectedSystem());
                 return d;
             }
             catch (GeneralException e)
@@ -1588,8 +1569,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             double d = 0.0;
             try
             {
-                int system_no = GetSelectedSystem();
-                d = GetIncrWirefeed(system_no);
+                d = GetIncrWirefeed(GetSelectedSystem());
 
                 return d;
             }
@@ -1643,8 +1623,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             double d = 0.0;
             try
             {
-                int system_no = GetSelectedSystem();
-                d = GetIncrDistance(system_no);
+                d = GetIncrDistance(GetSelectedSystem());
 
                 return d;
             }
@@ -1697,8 +1676,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             double d = 0.0;
             try
             {
-                int system_no = GetSelectedSystem();
-                d = GetIncrVoltage(system_no);
+                d = GetIncrVoltage(GetSelectedSystem());
 
                 return d;
             }
@@ -1751,8 +1729,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             double d = 0.0;
             try
             {
-                int system_no = GetSelectedSystem();
-                d = GetIncrControl(system_no);
+                d = GetIncrControl(GetSelectedSystem());
 
                 return d;
             }
@@ -1805,8 +1782,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             double d = 0.0;
             try
             {
-                int system_no = GetSelectedSystem();
-                d = GetIncrCurrent(system_no);
+                d = GetIncrCurrent(GetSelectedSystem());
 
                 return d;
             }
@@ -2031,11 +2007,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                int weldingRobotIndex;
-                weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                index[0] = weldingRobotIndex;
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 bT = (Bool)_rdBlockWelding.ReadItem(index);
                 bRetVal = Convert.ToBoolean(bT.ToString());
                 bRetVal = bRetVal || GetBlockWeldingSysSignal(weldingRobot);
@@ -2114,11 +2086,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                int weldingRobotIndex;
-                weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                index[0] = weldingRobotIndex;
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 bT = (Bool)_rdBlockWeaving.ReadItem(index);
                 bRetVal = Convert.ToBoolean(bT.ToString());
                 bRetVal = bRetVal || GetBlockWeavingSysSignal(weldingRobot);
@@ -2195,11 +2163,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                int weldingRobotIndex;
-                weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                index[0] = weldingRobotIndex;
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 bT  = (Bool)_rdBlockTracking.ReadItem(index);
                 bRetVal = Convert.ToBoolean(bT.ToString());
                 bRetVal = bRetVal || GetBlockTrackingSysSignal(weldingRobot);
@@ -2276,11 +2240,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                int weldingRobotIndex;
-                weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                index[0] = weldingRobotIndex;
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 bT  = (Bool)_rdBlockAll.ReadItem(index);
                 bRetVal = Convert.ToBoolean(bT.ToString());
             }
@@ -2358,11 +2318,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                int weldingRobotIndex;
-                weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                index[0] = weldingRobotIndex;
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 bT.FillFromBool(bValue);
                 _rdBlockWelding.WriteItem(bT, index);
             }
@@ -2409,11 +2365,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                int weldingRobotIndex;
-                weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                index[0] = weldingRobotIndex;
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 bT.FillFromBool(bValue);
                 _rdBlockWeaving.WriteItem(bT, index);
             }
@@ -2460,11 +2412,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                int weldingRobotIndex;
-                weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                index[0] = weldingRobotIndex;
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 bT.FillFromBool(bValue);
                 _rdBlockTracking.WriteItem(bT, index);
             }
@@ -2509,11 +2457,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int[] index = new int[1];
-                string taskName;
-                taskName = this.GetTaskName(weldingRobot);
-                int weldingRobotIndex;
-                weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                index[0] = weldingRobotIndex;
+                index[0] = this.GetWeldingRobotIndex(this.GetTaskName(weldingRobot));
                 bT.FillFromBool(bValue);
                 _rdBlockAll.WriteItem(bT, index);
             }
@@ -2532,10 +2476,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             double d = 0.0;
             try
             {
-                string value = "";
                 // Read as RAPID text through the DCL wrapper and converted with the invariant
                 // culture. The result is 0 if the handler returns after a failure.
-                value = _arcDclWrapper.ReadAwData("SensValY");
+                string value = _arcDclWrapper.ReadAwData("SensValY");
                 d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 return d;
             }
@@ -2555,8 +2498,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             double d = 0.0;
             try
             {
-                string value = "";
-                value = _arcDclWrapper.ReadAwData("SensValZ");
+                string value = _arcDclWrapper.ReadAwData("SensValZ");
                 d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 return d;
             }
@@ -2576,8 +2518,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             double d = 0.0;
             try
             {
-                string value = "";
-                value = _arcDclWrapper.ReadAwData("SensValGap");
+                string value = _arcDclWrapper.ReadAwData("SensValGap");
                 d = Convert.ToDouble(value, CultureInfo.InvariantCulture);
                 return d;
             }
@@ -2597,8 +2538,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             int i = 0;
             try
             {
-                string value = "";
-                value = _arcDclWrapper.ReadAwData("SensJoint");
+                string value = _arcDclWrapper.ReadAwData("SensJoint");
                 i = Convert.ToInt32(value);
                 return i;
             }
@@ -2696,8 +2636,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
             try
             {
-                string taskName = this.GetActiveWeldTask();
-                mechanicalUnit = GetWeldingRobot(taskName);
+                mechanicalUnit = GetWeldingRobot(this.GetActiveWeldTask());
             }
             catch (GeneralException e)
             {
@@ -2721,8 +2660,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         {
             try
             {
-                string strTaskName = this.GetTaskName(mechUnit);
-                this.SetActiveWeldTask(strTaskName);
+                this.SetActiveWeldTask(this.GetTaskName(mechUnit));
             }
             catch (GeneralException e)
             {
@@ -2830,8 +2768,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
             try
             {
-                string strTaskName = this.GetActiveWeldTask();
-                task = this._Rapid.GetTask(strTaskName);
+                task = this._Rapid.GetTask(this.GetActiveWeldTask());
             }
             catch (GeneralException e)
             {
@@ -3106,8 +3043,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             {
                 // Replaces any rule already stored for the same robot and system.
                 int weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                int system_no = systemNr;
-                _maskingRules[weldingRobotIndex - 1][system_no - 1] = hashTableMask;
+                _maskingRules[weldingRobotIndex - 1][systemNr - 1] = hashTableMask;
             }
             catch (GeneralException e)
             {
@@ -3127,10 +3063,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
             try
             {
                 int weldingRobotIndex = this.GetWeldingRobotIndex(taskName);
-                int system_no = systemNr;
                 // Returns null when no rule was added for this pair. The empty Hashtable below is
                 // reached only through the exception path.
-                return _maskingRules[weldingRobotIndex - 1][system_no - 1];
+                return _maskingRules[weldingRobotIndex - 1][systemNr - 1];
             }
             catch (GeneralException e)
             {

@@ -22,7 +22,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
         }
 
         /// <summary>
-        /// Set by whoever raises the event. It is null until then.
+        /// Set by whoever raises the event. Until then it holds the default, Welding.
         /// </summary>
         public BlockedDomain BlockedDomain
         {

@@ -48,7 +48,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		protected TabPage _tpsTabPageWeaveTuning;
 		protected Panel pnlWeldTuning;
 		protected Panel pnlWeaveTuning;
-		protected Label label1;
+		protected Label lblSelWeldData;
 
 		protected ListView _weldDataListView;
         
@@ -67,7 +67,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		protected ColumnHeader cmnUnit;
 
 		protected ListView _weaveDataListView;
-		protected List<ListViewItem> _weaveDataListViewItems = new List<ListViewItem>();
+		protected List<ListViewItem> _weldDataListViewItems = new List<ListViewItem>();
 
 		protected ColumnHeader columnHeaderParam;
 		protected ColumnHeader columnHeaderTuning;
@@ -403,7 +403,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		{
 			double 
 				origin, 
-				@value; 
+				value; 
 
 			// The selection is captured before the view is cleared, and it is restored afterwards
 			// by reference.
@@ -419,10 +419,10 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				ITune.TuningVariable
 					tuningInfo;
 
-				// Weld tuning items are kept in _weaveDataListViewItems, which
+				// Weld tuning items are kept in _weldDataListViewItems, which
 				// AddVariablesToListView fills for the WeldTuning domain. The weld view is rebuilt
 				// from them on every fill, so items that are disabled on this read are left out.
-				foreach(ListViewItem item in _weaveDataListViewItems)
+				foreach(ListViewItem item in _weldDataListViewItems)
 				{
 					bundle = item.Tag as TuningBundle;
 					if(bundle != null)
@@ -446,8 +446,8 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
 						// Rounds through decimal to 2 places with the default to-even rule. For
 						// example, 12.3456 shows as 12.35 and 12.345 shows as 12.34.
-						@value = (double)Math.Round((decimal)tuningInfo.Value, 2);
-						item.SubItems[2].Text = @value.ToString();
+						value = (double)Math.Round((decimal)tuningInfo.Value, 2);
+						item.SubItems[2].Text = value.ToString();
 
 						// Weld units are passed through PrettyPrintUnit, while weave units are
 						// shown as read.
@@ -456,9 +456,9 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 						{
 							// The tuning column is present minus origin, rounded after the
 							// subtraction. For example, present 10.5 and origin 10.0 show 0.5.
-							@value = System.Convert.ToDouble(tuningInfo.Value) - System.Convert.ToDouble(tuningInfo.OriginalValue);
-							@value = (double)Math.Round((decimal)@value, 2);
-							item.SubItems[1].Text = @value.ToString();
+							value = tuningInfo.Value - tuningInfo.OriginalValue;
+							value = (double)Math.Round((decimal)value, 2);
+							item.SubItems[1].Text = value.ToString();
 							origin = (double)Math.Round((decimal)tuningInfo.OriginalValue, 2);
 							item.SubItems[3].Text = origin.ToString();
 						}
@@ -520,7 +520,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 						item.SubItems[4].Text = tuningInfo.Unit;
 						if (tuningInfo.UsingOriginalValue)
 						{
-							value = System.Convert.ToDouble(tuningInfo.Value) - System.Convert.ToDouble(tuningInfo.OriginalValue);
+							value = tuningInfo.Value - tuningInfo.OriginalValue;
 							value = (double)Math.Round((decimal)value, 2);
 							item.SubItems[1].Text = value.ToString();
 							origin = (double)Math.Round((decimal)tuningInfo.OriginalValue, 2);
@@ -558,7 +558,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			this.pnlWeldTuning = new Panel();
 			this._weldDataListView = new ListView();
 			this.cmnParameter = new ColumnHeader();
-			this.label1 = new System.Windows.Forms.Label();
+			this.lblSelWeldData = new System.Windows.Forms.Label();
 			this.pnlWeaveTuning = new System.Windows.Forms.Panel();
 			this._weaveDataListView = new ListView();
 			this.columnHeaderParam = new ColumnHeader();
@@ -647,7 +647,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			#endregion
 
 			#region panels
-			pnlWeldTuning.Controls.Add(this.label1);
+			pnlWeldTuning.Controls.Add(this.lblSelWeldData);
 			pnlWeldTuning.Controls.Add(this.lblWelddataPath);
 			pnlWeldTuning.Controls.Add(this.lblWelddataDefinedIn);
 			pnlWeldTuning.Location = new System.Drawing.Point(1, 0); 
@@ -698,12 +698,12 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 
 			#region labels
 			// 
-			// label1
+			// lblSelWeldData
 			// 
-			label1.Font = TpsFont.Font11b;
-			label1.Location = new System.Drawing.Point(64, 50);
-			label1.Size = new System.Drawing.Size(195, 23);
-			label1.Text = _tpsRm.GetString("OPT560_AWTUN_TXT_SELWELDDATA") + ":";
+			lblSelWeldData.Font = TpsFont.Font11b;
+			lblSelWeldData.Location = new System.Drawing.Point(64, 50);
+			lblSelWeldData.Size = new System.Drawing.Size(195, 23);
+			lblSelWeldData.Text = _tpsRm.GetString("OPT560_AWTUN_TXT_SELWELDDATA") + ":";
 			// 
 			// lblSelWeaveData
 			// 
@@ -1346,7 +1346,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				{
 					case ITune.TuningDomain.WeldTuning:
 					{
-						_weaveDataListViewItems.Add(item);
+						_weldDataListViewItems.Add(item);
 					}
 					break;
 					case ITune.TuningDomain.WeaveTuning:
@@ -1473,7 +1473,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			// clear our current lists
 			_weldDataListView.Items.Clear();
 			_weaveDataListView.Items.Clear();
-			_weaveDataListViewItems.Clear();
+			_weldDataListViewItems.Clear();
 			// add all variables and their handles to our internal lists
 			foreach(ITune handle in _allTuningHandles)
 			{

@@ -142,7 +142,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		public string ReadAwData(params string[] url)
 		{
             DRAVEVIO.Robotics.Controllers.RapidDomain.IRapidData rapidData; 
-			string strNewValue = "";
+			string strValue = "";
 			try
 			{
 				DRAVEVIO.Robotics.Controllers.RapidDomain.RapidData awData = _Rapid.GetRapidData(url);
@@ -152,7 +152,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 					if (awData != null)
 					{
 						rapidData = awData.Value;
-						strNewValue = rapidData.ToString();
+						strValue = rapidData.ToString();
 					}
 				}
 			}
@@ -165,7 +165,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				ExceptionHandler.GenerateException(this, "ReadAwData", ex);
 			}
 
-			return strNewValue;
+			return strValue;
 		}
 
 		/// <summary>

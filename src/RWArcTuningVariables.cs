@@ -464,14 +464,14 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			// were added above. Callers must not rely on the position of a variable in the
 			// returned array.
 			_rwArcTuningVars = new ITune.TuningVariable[_htVariables.Count];
-			int serie = 0;
+			int index = 0;
 			foreach (string name in _htVariables.Keys)
 			{
 				// The array and the table hold the same objects, because TuningVariable members
 				// are assigned on a foreach variable later on, so it is a reference type. Values
 				// set later through the table are visible through this array.
-				_rwArcTuningVars[serie] = (ITune.TuningVariable)_htVariables[name];
-				serie++;
+				_rwArcTuningVars[index] = (ITune.TuningVariable)_htVariables[name];
+				index++;
 			}
 
 			return _rwArcTuningVars;
@@ -515,14 +515,12 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		/// </summary>
 		public void NewWeldData(RapidSymbol currentWelddata)
 		{
-			RapidData tempRapidData = null;
 			try
 			{
 				// The symbol's Scope is used as the path for a fresh RapidData lookup. If the
 				// lookup fails with GeneralException, the previous current data and cached values
 				// stay in place.
-				tempRapidData = _controller.Rapid.GetRapidData(currentWelddata.Scope);
-				NewWeldData(tempRapidData);
+				NewWeldData(_controller.Rapid.GetRapidData(currentWelddata.Scope));
 			}
 			catch (GeneralException)
 			{
@@ -535,14 +533,12 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 		/// </summary>
 		public void NewWeaveData(RapidSymbol currentWeavedata)
 		{
-			RapidData tempRapidData = null;
 			try
 			{
 				// The symbol's Scope is used as the path for a fresh RapidData lookup. If the
 				// lookup fails with GeneralException, the previous current weavedata and cached
 				// values stay in place.
-				tempRapidData = _controller.Rapid.GetRapidData(currentWeavedata.Scope);
-				NewWeaveData(tempRapidData);
+				NewWeaveData(_controller.Rapid.GetRapidData(currentWeavedata.Scope));
 			}
 			catch (GeneralException)
 			{

@@ -570,10 +570,7 @@ namespace DRAVEVIO.Robotics.Processes.Arc
                         {
                             // A hidden record still advances the index by one per leaf, nested
                             // records included, so the leaves after it stay aligned.
-                            for (int i = 0; i <= rdd.Components.Length - 1; i++)
-                            {
-                                _globalIndex += LeafCount(rdd.Components[i]);
-                            }
+                            _globalIndex += LeafCount(rdd);
                         }
                         break;
                 }

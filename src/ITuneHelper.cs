@@ -57,8 +57,6 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 				// assemble the XML Document
 				AssembleXml();
 
-				// close the reader
-				_xmlReader.Close();
 				// After this point only the parsed entries in _tuningAssemblies are kept.
 				_xmlDoc = null;
 				
@@ -67,12 +65,15 @@ namespace DRAVEVIO.Robotics.Processes.Arc
 			catch(Exception ex1)
 			{
 				ex1 = null;
-				// The file is closed here too when it could not be read.
+				return false;
+			}
+			finally
+			{
+				// close the reader, also when the file could not be read
 				if (_xmlReader != null)
 				{
 					_xmlReader.Close();
 				}
-				return false;
 			}
 		}
 
